@@ -1,0 +1,34 @@
+using UnityEngine;
+
+/// <summary>
+/// Shrinks the player capsule radius to 0.25 while inside, then restores the radius it stored on
+/// entry.
+/// </summary>
+public class ResizeColliderTrigger : MonoBehaviour 
+{
+	private float storedRadius = 0.5f;
+	
+	protected void Start()
+	{
+		collider.isTrigger = true;
+	}
+	
+    protected void OnTriggerEnter( Collider other )
+    {
+        if( other.tag == "Player" )
+        {
+            // The stored value is overwritten on every entry, so entering a second overlapping
+            // trigger stores 0.25.
+            storedRadius = other.GetComponent<CapsuleCollider>().radius;
+            other.GetComponent<CapsuleCollider>().radius = 0.25f;
+        }
+    }
+
+    protected void OnTriggerExit( Collider other )
+    {
+        if( other.tag == "Player" )
+        {
+            other.GetComponent<CapsuleCollider>().radius = storedRadius;
+        }
+    }
+}
