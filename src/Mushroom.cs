@@ -235,7 +235,7 @@ public class Mushroom : MonoBehaviour
 	{
 		if (mBounced)
 		{
-			iTween.StopByName(gameObject, "bounce");
+			iTween.StopByName(player.gameObject, "bounce");
 			restorePlayerInput();
 		}
 	}

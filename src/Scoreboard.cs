@@ -603,8 +603,8 @@ public class Scoreboard : MonoBehaviour
 	
 	bool rolloutPlayerFlipScores()
 	{
-		float tens = playerScoreFlipRenderers[0].material.mainTextureOffset.y;
-		float ones = playerScoreFlipRenderers[1].material.mainTextureOffset.y;
+		float tens = digitOffset(playerScoreFlipRenderers[0]);
+		float ones = digitOffset(playerScoreFlipRenderers[1]);
 		
 		if(!Mathf.Approximately(tens, playerFlipTargets[0]))
 		{
@@ -639,9 +639,9 @@ public class Scoreboard : MonoBehaviour
 	
 	bool rolloutPlayerTimeScore()
 	{
-		float minutes = playerScoreTimeRenderers[0].material.mainTextureOffset.y;
-		float seconds = playerScoreTimeRenderers[1].material.mainTextureOffset.y;
-		float halfseconds = playerScoreTimeRenderers[2].material.mainTextureOffset.y;
+		float minutes = digitOffset(playerScoreTimeRenderers[0]);
+		float seconds = digitOffset(playerScoreTimeRenderers[1]);
+		float halfseconds = digitOffset(playerScoreTimeRenderers[2]);
 
 		if(!Mathf.Approximately(minutes, playerTimeTargets[0]))
 		{
@@ -703,6 +703,13 @@ public class Scoreboard : MonoBehaviour
 		return false;
 	}
 	
+	
+	// A digit counted down by tenths drifts off its tenth (0.9 less nine tenths is -7e-8, which
+	// Approximately never takes for 0), so the offset is read back as the digit it stands for.
+	float digitOffset(Renderer digit)
+	{
+		return Mathf.Round(digit.material.mainTextureOffset.y * 10.0f) / 10.0f;
+	}
 	
 	void rolloutRanks()
 	{

@@ -68,6 +68,7 @@ public class SunAndMoon : MonoBehaviour
 		Messenger.AddListener("SunUp", sunrise);
 		Messenger.AddListener("SunDown", sunset);
 		Messenger.AddListener(ListenerNames.TRANSITION_OUT, transitionOut);
+		Messenger.AddListener(ListenerNames.TRANSITION_COMPLETE, transitionComplete);
 	}
 
 	void Start()
@@ -136,10 +137,6 @@ public class SunAndMoon : MonoBehaviour
 		animation.Play();
 	}
 
-	/// <summary>
-	/// Not subscribed to any message here, so transitionedIn stays false unless something else
-	/// calls this.
-	/// </summary>
 	void transitionComplete()
 	{
 		transitionedIn = true;
@@ -167,6 +164,7 @@ public class SunAndMoon : MonoBehaviour
 		Messenger.RemoveListener("SunUp", sunrise);
 		Messenger.RemoveListener("SunDown", sunset);
 		Messenger.RemoveListener(ListenerNames.TRANSITION_OUT, transitionOut);
+		Messenger.RemoveListener(ListenerNames.TRANSITION_COMPLETE, transitionComplete);
 	}
 
 	// animation events
