@@ -148,6 +148,8 @@ public static class Scenes {
 		assets.optionsMenu = OptionsMenu(cam);
 		assets.hintContainer = Child(cam, "Hint Container", new Vector3(0.3f, -0.2f, 1));
 		assets.hint = Shape(assets.hintContainer, "Hint").gameObject;
+		// Hidden until HintSystem shows a hint.
+		assets.hint.renderer.enabled = false;
 
 		GameObject transition = Child(root, "Transition Camera", new Vector3(0, 6, -12));
 		transition.transform.eulerAngles = new Vector3(20, 0, 0);

@@ -306,7 +306,6 @@ public class Compass : MonoBehaviour {
 				}
 				
 			} else if (currentSelection == LEFT){
-				world.pageFlipped();
 				queueLeftFlip = false;
 				queueRightFlip = false;
 				if(!pageFlip.leftDown){

@@ -103,7 +103,7 @@ public class DialogueNPC : MonoBehaviour {
 			
 			// Narration also counts as finished when playback stops, such as when the clip reaches
 			// its end.
-			if( Mathf.Approximately(audio.time, audio.clip.length) || ( audio.isPlaying == false )) {
+			if( Mathf.Approximately(audio.time, audio.clip.length) || ( audio.isPlaying == false && !_paused )) {
 				narrationComplete = true;
 				switchState(NULL);
 			} else {
@@ -147,7 +147,6 @@ public class DialogueNPC : MonoBehaviour {
 		if( newState == NARRATING ) {
 			audio.clip = narration;
 			audio.time = recordedNarrationTime;
-			audio.Play();
 		} else if( newState == HINTING ) {
 			hintComplete = false;
 			audio.clip = hintDialogue[ currentHint ];

@@ -180,6 +180,7 @@ public class FinalDoor : OutDoor
     protected override  void transitionOutHandler()  //called from the camera anim
     {
         transitionOut();
+        transitionLevelOut = true;
     }
     
     protected override void transitionOut()

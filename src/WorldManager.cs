@@ -69,7 +69,7 @@ public class WorldManager : MonoBehaviour {
     /// Messenger will be left with stale handlers.
     /// </summary>
     protected virtual void Awake() {
-        GameManager.currentWorld = this;
+        if (!GameManager.firstLevelLoaded) GameManager.currentWorld = this;
         GameManager.currentScene = sceneIndex;
         Messenger.AddListener(ListenerNames.CINEMATIC_STARTING, cinematicGroundFunction);
         Messenger.AddListener(ListenerNames.CINEMATIC_ENDING, cinematicGroundFunction);

@@ -43,7 +43,13 @@ namespace UnityEngine
 
         public string name { get; set; }
         public AnimationClip clip { get; }
-        public float time { get; set; }
+        float mTime;
+        bool mTimeSet;      // a script set the time since the state last started or stopped
+
+        public float time {
+            get { return mTime; }
+            set { mTime = value; mTimeSet = true; }
+        }
         public float speed { get; set; } = 1f;
         public float weight { get; set; } = 1f;
         public int layer { get; set; }
@@ -63,20 +69,23 @@ namespace UnityEngine
 
         public void AddMixingTransform(Transform mix) {}
 
-        // Starts playing; a stopped state resting at the end it moves towards starts from the other.
+        // Starts playing; a stopped state resting at the end it moves towards starts from the other,
+        // unless a script put its time there (then it plays from there, as in the engine).
         internal void Start()
         {
-            if (!mPlaying) {
-                if (speed > 0f && time >= length) time = 0f;
-                else if (speed < 0f && time <= 0f) time = length;
+            if (!mPlaying && !mTimeSet) {
+                if (speed > 0f && mTime >= length) mTime = 0f;
+                else if (speed < 0f && mTime <= 0f) mTime = length;
             }
             mPlaying = true;
+            mTimeSet = false;
         }
 
         internal void Stop(bool rewind)
         {
             mPlaying = false;
-            if (rewind) time = 0f;
+            mTimeSet = false;
+            if (rewind) mTime = 0f;
         }
 
         // One frame: moves the time, clamps it at either end (and stops there), then sends the
@@ -88,7 +97,7 @@ namespace UnityEngine
             bool ended = false;
             if (to >= length && speed > 0f) { to = length; ended = true; }
             else if (to <= 0f && speed < 0f) { to = 0f; ended = true; }
-            time = to;
+            mTime = to;
             if (ended) mPlaying = false;
             if (clip == null || from == to) return;
 
