@@ -64,7 +64,6 @@ namespace UnityEngine
         // A state is enabled while it plays.
         public bool enabled {
             get { return mPlaying; }
-            set { if (value) Start(); else mPlaying = false; }
         }
 
         public void AddMixingTransform(Transform mix) {}

@@ -4,7 +4,6 @@ namespace UnityEngine
     // The keys the scripts read; the values are the engine's.
     public enum KeyCode
     {
-        None = 0,
         A = 97,
         B = 98,
         D = 100,
@@ -33,6 +32,5 @@ namespace UnityEngine
     {
         Logarithmic = 0,
         Linear = 1,
-        Custom = 2,
     }
 }

@@ -1,6 +1,5 @@
 // Plain stand-in for the Unity engine (UnityEngine): Ray, Bounds and LayerMask. No part of the game.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -15,13 +14,10 @@ namespace UnityEngine
             mDirection = direction.normalized;
         }
 
-        public Vector3 origin { get { return mOrigin; } set { mOrigin = value; } }
-        public Vector3 direction { get { return mDirection; } set { mDirection = value.normalized; } }
+        public Vector3 origin { get { return mOrigin; } }
+        public Vector3 direction { get { return mDirection; } }
 
         public Vector3 GetPoint(float distance) => mOrigin + mDirection * distance;
-
-        public override string ToString() =>
-            string.Format(CultureInfo.InvariantCulture, "Origin: {0}, Dir: {1}", mOrigin, mDirection);
     }
 
     // An axis-aligned box.
@@ -36,11 +32,10 @@ namespace UnityEngine
             mExtents = size * 0.5f;
         }
 
-        public Vector3 center { get { return mCenter; } set { mCenter = value; } }
-        public Vector3 size { get { return mExtents * 2f; } set { mExtents = value * 0.5f; } }
-        public Vector3 extents { get { return mExtents; } set { mExtents = value; } }
-        public Vector3 min { get { return mCenter - mExtents; } set { SetMinMax(value, max); } }
-        public Vector3 max { get { return mCenter + mExtents; } set { SetMinMax(min, value); } }
+        public Vector3 size { get { return mExtents * 2f; } }
+        public Vector3 extents { get { return mExtents; } }
+        public Vector3 min { get { return mCenter - mExtents; } }
+        public Vector3 max { get { return mCenter + mExtents; } }
 
         public void SetMinMax(Vector3 min, Vector3 max)
         {
@@ -49,11 +44,6 @@ namespace UnityEngine
         }
 
         public void Encapsulate(Vector3 point) => SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
-        public void Encapsulate(Bounds b)
-        {
-            Encapsulate(b.min);
-            Encapsulate(b.max);
-        }
 
         // Points on the surface count as inside.
         public bool Contains(Vector3 p)
@@ -68,8 +58,6 @@ namespace UnityEngine
             Vector3 lo = min, hi = max, blo = b.min, bhi = b.max;
             return lo.x <= bhi.x && hi.x >= blo.x && lo.y <= bhi.y && hi.y >= blo.y && lo.z <= bhi.z && hi.z >= blo.z;
         }
-
-        public bool IntersectRay(Ray ray) => IntersectRay(ray, out float _);
 
         // distance: along the ray (its direction is a unit vector) to where it enters the box;
         // 0 when the ray starts inside.
@@ -93,23 +81,12 @@ namespace UnityEngine
             distance = tmin > 0 ? (float)tmin : 0f;
             return true;
         }
-
-        public static bool operator ==(Bounds a, Bounds b) => a.center == b.center && a.extents == b.extents;
-        public static bool operator !=(Bounds a, Bounds b) => !(a == b);
-
-        public override bool Equals(object other) =>
-            other is Bounds b && mCenter.Equals(b.mCenter) && mExtents.Equals(b.mExtents);
-        public override int GetHashCode() => HashCode.Combine(mCenter, mExtents);
-        public override string ToString() =>
-            string.Format(CultureInfo.InvariantCulture, "Center: {0}, Extents: {1}", mCenter, mExtents);
     }
 
     // A set of layers, one bit a layer; converts to and from int (so ~mask works through int).
     public struct LayerMask
     {
         int mMask;
-
-        public int value { get { return mMask; } set { mMask = value; } }
 
         public static implicit operator int(LayerMask mask) => mask.mMask;
         public static implicit operator LayerMask(int mask) => new LayerMask { mMask = mask };

@@ -8,15 +8,14 @@ namespace UnityEngine
         public Vector3 position;
         public Vector3 velocity;
         public float energy;        // seconds left
-        public float size;
         public Color color;
     }
 
     // While emit is on it spawns particles at its position (the engine's defaults: 50 a second,
-    // 3 seconds of energy, size 0.1, still); every frame they age and move, and go at energy 0.
+    // 3 seconds of energy, still); every frame they age and move, and go at energy 0.
     public class ParticleEmitter : Component
     {
-        const float Rate = 50f, Energy = 3f, Size = 0.1f;
+        const float Rate = 50f, Energy = 3f;
 
         readonly List<Particle> mParticles = new List<Particle>();
         float mDue;     // particles owed to the rate, fractions included
@@ -46,7 +45,7 @@ namespace UnityEngine
             if (!emit) { mDue = 0f; return; }
             mDue += Rate * dt;
             for (; mDue >= 1f; mDue -= 1f)
-                mParticles.Add(new Particle { position = transform.position, energy = Energy, size = Size, color = Color.white });
+                mParticles.Add(new Particle { position = transform.position, energy = Energy, color = Color.white });
         }
 
         internal override void EngineCopyFrom(Component source, System.Func<Object, Object> remap)

@@ -127,7 +127,6 @@ namespace UnityEngine
     public struct ContactPoint
     {
         public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }     // points from the other collider to this one
     }
 
     // What a collider is told about the other one.
@@ -136,15 +135,12 @@ namespace UnityEngine
         public Collider collider { get; internal set; }
         public Rigidbody rigidbody => collider.attachedRigidbody;
         public Transform transform => rigidbody != null ? rigidbody.transform : collider.transform;
-        public GameObject gameObject => transform.gameObject;
         public ContactPoint[] contacts { get; internal set; }
-        public Vector3 relativeVelocity { get; internal set; }
     }
 
     public struct RaycastHit
     {
         public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
         public float distance { get; internal set; }
         public Collider collider { get; internal set; }
         public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
@@ -156,7 +152,7 @@ namespace UnityEngine
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
 
-        public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
+        public static Vector3 gravity { get; } = new Vector3(0f, -9.81f, 0f);
 
         // Pairs that touched in the last step, with whether they touched as a trigger.
         static readonly Dictionary<(Collider, Collider), bool> touching = new Dictionary<(Collider, Collider), bool>(new PairComparer());
@@ -211,27 +207,12 @@ namespace UnityEngine
             Bounds ba = a.bounds, bb = b.bounds;
             Vector3 lo = Vector3.Max(ba.min, bb.min), hi = Vector3.Min(ba.max, bb.max);
             Vector3 point = (lo + hi) * 0.5f;
-            // along the axis of least overlap, from b towards a
-            Vector3 overlap = hi - lo;
-            int axis = overlap.x <= overlap.y && overlap.x <= overlap.z ? 0 : overlap.y <= overlap.z ? 1 : 2;
-            Vector3 normal = Vector3.zero, back = Vector3.zero;
-            normal[axis] = ba.center[axis] >= bb.center[axis] ? 1f : -1f;
-            back[axis] = -normal[axis];
-            Vector3 va = Velocity(a), vb = Velocity(b);
             SendBoth(a, "OnCollision" + phase, new Collision {
-                collider = b, relativeVelocity = va - vb,
-                contacts = new[] { new ContactPoint { point = point, normal = normal } }
+                collider = b, contacts = new[] { new ContactPoint { point = point } }
             });
             SendBoth(b, "OnCollision" + phase, new Collision {
-                collider = a, relativeVelocity = vb - va,
-                contacts = new[] { new ContactPoint { point = point, normal = back } }
+                collider = a, contacts = new[] { new ContactPoint { point = point } }
             });
-        }
-
-        static Vector3 Velocity(Collider c)
-        {
-            Rigidbody rb = c.attachedRigidbody;
-            return rb != null ? rb.velocity : Vector3.zero;
         }
 
         // To the collider's GameObject, and to its Rigidbody's when that is another one.
@@ -277,23 +258,10 @@ namespace UnityEngine
                 Bounds b = c.bounds;
                 if (b.Contains(origin) || !b.IntersectRay(ray, out float d) || d > maxDistance) continue;
                 Vector3 p = ray.GetPoint(d);
-                hits.Add(new RaycastHit { point = p, normal = FaceNormal(b, p), distance = d, collider = c });
+                hits.Add(new RaycastHit { point = p, distance = d, collider = c });
             }
             hits.Sort((x, y) => x.distance.CompareTo(y.distance));
             return hits;
-        }
-
-        // The outward normal of the box face nearest to p.
-        static Vector3 FaceNormal(Bounds b, Vector3 p)
-        {
-            Vector3 lo = b.min, hi = b.max, n = Vector3.zero;
-            float best = float.MaxValue;
-            for (int i = 0; i < 3; i++) {
-                float dl = Mathf.Abs(p[i] - lo[i]), dh = Mathf.Abs(p[i] - hi[i]);
-                if (dl < best) { best = dl; n = Vector3.zero; n[i] = -1f; }
-                if (dh < best) { best = dh; n = Vector3.zero; n[i] = 1f; }
-            }
-            return n;
         }
 
         // Pairs by identity (a destroyed collider still finds its entry).

@@ -61,7 +61,6 @@ namespace UnityEngine
                 double ez = 2 * Math.Atan2(rz, rw);
                 return new Vector3(Wrap(ex / Deg), Wrap(ey / Deg), Wrap(ez / Deg));
             }
-            set { this = Euler(value); }
         }
 
         static float Wrap(double deg)
@@ -69,14 +68,6 @@ namespace UnityEngine
             float f = (float)(deg % 360.0);
             if (f < 0f) f += 360f;
             return f >= 360f || f < 1e-6f ? 0f : f; // no -0 and no 1e-15 noise
-        }
-
-        public static Quaternion AngleAxis(float angle, Vector3 axis)
-        {
-            Vector3 n = axis.normalized;
-            if (n.sqrMagnitude == 0f) return identity;
-            double h = angle * Deg * 0.5, s = Math.Sin(h);
-            return new Quaternion((float)(n.x * s), (float)(n.y * s), (float)(n.z * s), (float)Math.Cos(h));
         }
 
         public static Quaternion Inverse(Quaternion q)
@@ -87,12 +78,6 @@ namespace UnityEngine
         }
 
         public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-
-        public static float Angle(Quaternion a, Quaternion b)
-        {
-            float d = Math.Min(Math.Abs(Dot(a, b)), 1f);
-            return d > 1f - 1e-6f ? 0f : (float)(Math.Acos(d) * 2.0 / Deg);
-        }
 
         // Rotation whose forward is `forward` and whose up is as near `upwards` as possible.
         public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
@@ -159,14 +144,6 @@ namespace UnityEngine
                 (float)(a.z * wa + b.z * wb), (float)(a.w * wa + b.w * wb)).Normalized();
         }
 
-        public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            if (Dot(a, b) < 0f) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-            return new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t,
-                a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t).Normalized();
-        }
-
         public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
             a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
             a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
@@ -185,9 +162,6 @@ namespace UnityEngine
                 (float)(v.y + qw * ty + (qz * tx - qx * tz)),
                 (float)(v.z + qw * tz + (qx * ty - qy * tx)));
         }
-
-        public static bool operator ==(Quaternion a, Quaternion b) => Dot(a, b) > 1f - 1e-6f;
-        public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
 
         public override bool Equals(object other) =>
             other is Quaternion q && x.Equals(q.x) && y.Equals(q.y) && z.Equals(q.z) && w.Equals(q.w);
