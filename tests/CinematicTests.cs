@@ -6,9 +6,7 @@ public class CinematicTests : GameTest {
 
 	// A first level built as Scenes.BuildLevel does, with a world of type T; Open() wakes it.
 	T Level<T>() where T : WorldManager {
-		foreach (GameObject root in new[] { Scenes.CommonAssets(), Scenes.AudioAssets(), Scenes.MenuList() }) {
-			root.SetActive(true);
-		}
+		SharedAssets();
 		page = Scenes.Root("Page");
 		Scenes.Clips(page, false, Scenes.Clip("pageOpen", 2), Scenes.Clip("pageClose", 2), Scenes.Clip("leftFlip", 1), Scenes.Clip("rightFlip", 1));
 		GameObject go = Scenes.Child(page, "World");
