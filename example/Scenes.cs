@@ -184,7 +184,7 @@ public static class Scenes {
 		assets.cinematicSourceB = Sound(root, "Cinematic Sound B");
 
 		GameObject walls = Child(root, "Blocking Volumes");
-		Clips(walls, false, Clip("blockLeft", 1f), Clip("blockRight", 1f));
+		Clips(walls, false, Clip("blockLeft", 0.5f), Clip("blockRight", 0.5f));
 		Child(walls, "Left Wall", new Vector3(-10, 1, 0)).AddComponent<BoxCollider>().size = new Vector3(1, 4, 20);
 		Child(walls, "Right Wall", new Vector3(10, 1, 0)).AddComponent<BoxCollider>().size = new Vector3(1, 4, 20);
 		assets.blockingVolumes = walls;

@@ -76,6 +76,7 @@ public class AmbienceFade : MonoBehaviour {
     /// </summary>
     void fadeOutOneTrack()      //called by message to stop one of the tracks because a level has been loaded
     {
+        currentClip = null;
         if (currentAmbience == 1)
         {      //stop progress of one audio
             StartCoroutine(fadeOut(1.0f, 1f, ambienceOne.audio));

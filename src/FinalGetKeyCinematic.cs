@@ -14,10 +14,8 @@ public class FinalGetKeyCinematic : KeyGetCinematic
         
         if(keyCloudAnimationSource != null)
         {
-            // The speed is set on the state of the current default clip before the clip is
-            // swapped, so it may not apply to keyCloudDescendAnim.
-            keyCloudAnimationSource[keyCloudAnimationSource.clip.name].speed = .3f;
             keyCloudAnimationSource.clip = keyCloudDescendAnim;
+            keyCloudAnimationSource[keyCloudAnimationSource.clip.name].speed = .3f;
             keyCloudAnimationSource.Play();
         }
         

@@ -423,8 +423,8 @@ public class Water : MonoBehaviour
 
         if (!moveSet) {
             // Places the camera behind playerReset at the current follow distance along a 22.5°
-            // downward tilt, offset by the target height.
-            Vector3 moveVector = playerReset - Quaternion.Euler (idealRoation) * Vector3.forward * playerCamera.currentDistance - new Vector3 (0, playerCamera.targetHeight, 0);
+            // downward tilt, raised by the target height as PlayerCamera does.
+            Vector3 moveVector = playerReset - Quaternion.Euler (idealRoation) * Vector3.forward * playerCamera.currentDistance + new Vector3 (0, playerCamera.targetHeight, 0);
 
             iTween.MoveTo (mainCamera.gameObject, moveVector, time);
             iTween.RotateTo (mainCamera.gameObject, idealRoation, time);

@@ -40,6 +40,16 @@ public class AudioTests : GameTest {
 		Engine.Run(1.1f);
 		Faded(two, "caveMusic");
 		Silent(one);
+
+		// The next level brings an ambience of the same name: once faded out, it fades in again.
+		Messenger.Broadcast(ListenerNames.TRANSITION_OUT);
+		Engine.Run(1.1f);
+		GameObject next = Scenes.Root("Next Audio Switches");
+		next.AddComponent<AmbienceSwitch>().newAmbienceClip = Clip("farmDay");
+		next.SetActive(true);
+		Scenes.BuildLevel(2);
+		Engine.Run(3.5f);
+		Faded(GameManager.commonAssets.ambienceFader.ambienceTwo.audio, "farmDay");
 		NothingLogged();
 	}
 

@@ -206,6 +206,7 @@ public class CinematicTests : GameTest {
 		Assert.False(world.cinematicMode);
 		Assert.Null(world.GetComponent<FinalGetKeyCinematic>());
 		Assert.True(cloudAnim["cloudDescend"].enabled);
+		Assert.Equal(0.3f, cloudAnim["cloudDescend"].speed);
 		NothingLogged();
 	}
 

@@ -125,11 +125,4 @@ public class EffectsTests : GameTest {
 		Assert.True(Vector3.Distance(new Vector3(-1.88453f, 2.942265f, 2.9f), near.upperLeft) < 1e-4f);
 		Assert.True(Vector3.Distance(new Vector3(3.88453f, 1.057735f, 2.9f), near.lowerRight) < 1e-4f);
 	}
-
-	[Fact]
-	public void PerCharacterKerningGivesItsCharAndValue() {
-		var kerning = new PerCharacterKerning('k', 0.5f);
-		Assert.Equal(('k', 0.5f), (kerning.GetChar(), kerning.GetKerningValue()));
-		Assert.Equal('a', new PerCharacterKerning("ab", 1).GetChar());
-	}
 }

@@ -109,7 +109,14 @@ public class PageFlipTests : GameTest {
 		Choose("Mouse X=-1");
 		Assert.False(page.leftFlipped);
 		Assert.Equal(0, leftUp());
-		Engine.Run(4f);
+		Until(() => page.leftFlipped);
+		Engine.Run(0.5f);
+		// The walls follow the left page in step.
+		Animation walls = GameManager.commonAssets.blockingVolumes.animation;
+		Assert.Equal("blockLeft", walls.clip.name);
+		Assert.True(walls.isPlaying);
+		Assert.Equal(world.page.animation[page.leftFlipAnim.name].normalizedTime, walls["blockLeft"].normalizedTime, 1);
+		Engine.Run(3f);
 		Assert.True(page.rightDown);
 		Assert.Equal(1, leftUp());
 		Assert.True(page.leftUpright);

@@ -39,9 +39,12 @@ public class WaterTests : GameTest {
 		Engine.Run(1.5f);
 		Assert.True(world.pageFlip.leftDown);
 		Assert.Equal(22.5f, world.mainCamera.transform.eulerAngles.x, 3);
+		Vector3 glideEnd = world.mainCamera.transform.position;
 		Engine.Run(0.3f);
 		Near(new Vector3(-2.5f, 1, -4), world.player.position);
 		Assert.True(world.playerController.canMove);
+		// The player camera takes over where the glide ended.
+		Near(glideEnd, world.mainCamera.transform.position, 0.3f);
 		Assert.True(body.color.a < 1);
 		Engine.Run(1.5f);
 		Assert.Equal(Color.white, body.color);

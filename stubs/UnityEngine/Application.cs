@@ -30,7 +30,7 @@ namespace UnityEngine
                     return;
                 }
             }
-            Debug.LogError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings.");
+            Debug.LogError("No scene named " + name + " was registered with the host.");
         }
 
         public static void LoadLevelAdditive(int index) => Request(index, true);
@@ -38,7 +38,7 @@ namespace UnityEngine
         static void Request(int index, bool additive)
         {
             if (!builders.ContainsKey(index)) {
-                Debug.LogError("Level '' (" + index + ") couldn't be loaded because it has not been added to the build settings.");
+                Debug.LogError("No scene number " + index + " was registered with the host.");
                 return;
             }
             pending.Add((index, additive));

@@ -1,4 +1,4 @@
-// Plain stand-in for the Unity engine (UnityEngine): the attributes the scripts use (RequireComponent, SerializeField). No part of the game.
+// Plain stand-in for the Unity engine (UnityEngine): the attribute the scripts use (RequireComponent). No part of the game.
 using System;
 
 namespace UnityEngine
@@ -7,14 +7,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0;
+        public Type requiredType;
 
-        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-    }
-
-    // A private field the engine serializes (Instantiate copies it).
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class SerializeField : Attribute
-    {
+        public RequireComponent(Type requiredComponent) { requiredType = requiredComponent; }
     }
 }

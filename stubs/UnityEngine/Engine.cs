@@ -187,7 +187,7 @@ namespace UnityEngine
                 }
             }
             if (!received)
-                Debug.LogError("SendMessage " + name + " has no receiver!");
+                Debug.LogError("No script on " + go.name + " has a method " + name + " for SendMessage.");
         }
 
         internal static void SendToScripts(GameObject go, string name, object arg)
@@ -336,7 +336,7 @@ namespace UnityEngine
         {
             if (routine == null) throw new NullReferenceException("routine is null");
             if (!mb.gameObject.activeInHierarchy) {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
+                Debug.LogError("StartCoroutine on " + mb.name + " did nothing: the object is switched off.");
                 return null;
             }
             var co = new Coroutine { owner = mb, routine = routine };

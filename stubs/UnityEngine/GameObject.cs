@@ -51,7 +51,7 @@ namespace UnityEngine
         public Component AddComponent(Type componentType)
         {
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                if (req.m_Type0 != null && GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
+                if (req.requiredType != null && GetComponent(req.requiredType) == null) AddComponent(req.requiredType);
             Component c = AddComponentRaw(componentType);
             if (activeInHierarchy) Engine.Activate(c);
             return c;

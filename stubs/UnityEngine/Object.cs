@@ -39,10 +39,6 @@ namespace UnityEngine
         public static void Destroy(Object obj)
         {
             if (IsNull(obj)) return;
-            if (obj is Transform) {
-                Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
-                return;
-            }
             if (obj is GameObject || obj is Component) Engine.QueueDestroy(obj);
             else obj.destroyed = true;
         }
@@ -63,7 +59,7 @@ namespace UnityEngine
         // position null: the original's own world pose.
         static Object Clone(Object original, Vector3? position, Quaternion rotation)
         {
-            if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
+            if (IsNull(original)) throw new ArgumentException("Instantiate was given nothing to copy.");
             GameObject src = original as GameObject ?? (original as Component)?.gameObject;
             if (src == null) throw new ArgumentException("Only a GameObject or a Component can be instantiated here.");
             var map = new Dictionary<Object, Object>();
@@ -104,7 +100,7 @@ namespace UnityEngine
 
         static readonly Dictionary<Type, FieldInfo[]> serializedFields = new Dictionary<Type, FieldInfo[]>();
 
-        // Fields the engine would serialize: public or [SerializeField], not static/readonly/[NonSerialized].
+        // Fields the engine would serialize: public, not static/readonly/[NonSerialized].
         static FieldInfo[] SerializedFields(Type t)
         {
             if (serializedFields.TryGetValue(t, out FieldInfo[] found)) return found;
@@ -112,7 +108,7 @@ namespace UnityEngine
             for (Type k = t; k != null && k != typeof(MonoBehaviour) && k != typeof(object); k = k.BaseType) {
                 foreach (FieldInfo f in k.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
                     if (f.IsInitOnly || f.IsNotSerialized) continue;
-                    if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) continue;
+                    if (!f.IsPublic) continue;
                     list.Add(f);
                 }
             }
@@ -161,7 +157,7 @@ namespace UnityEngine
                 ? RuntimeHelpers.GetUninitializedObject(t) : Activator.CreateInstance(t, true);
             for (Type k = t; k != null && k != typeof(object) && k != typeof(ValueType); k = k.BaseType) {
                 foreach (FieldInfo f in k.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-                    if (f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) || !Serializable(f.FieldType)) continue;
+                    if (f.IsNotSerialized || !f.IsPublic || !Serializable(f.FieldType)) continue;
                     f.SetValue(fresh, CloneValue(f.GetValue(v), remap, depth + 1));
                 }
             }

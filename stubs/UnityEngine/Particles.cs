@@ -6,13 +6,12 @@ namespace UnityEngine
     public struct Particle
     {
         public Vector3 position;
-        public Vector3 velocity;
         public float energy;        // seconds left
         public Color color;
     }
 
     // While emit is on it spawns particles at its position (the engine's defaults: 50 a second,
-    // 3 seconds of energy, still); every frame they age and move, and go at energy 0.
+    // 3 seconds of energy); every frame they age, and go at energy 0.
     public class ParticleEmitter : Component
     {
         const float Rate = 50f, Energy = 3f;
@@ -39,7 +38,6 @@ namespace UnityEngine
                 Particle p = mParticles[i];
                 p.energy -= dt;
                 if (p.energy <= 0f) { mParticles.RemoveAt(i); continue; }
-                p.position += p.velocity * dt;
                 mParticles[i] = p;
             }
             if (!emit) { mDue = 0f; return; }

@@ -98,7 +98,6 @@ namespace UnityEngine
         internal static readonly List<Rigidbody> all = new List<Rigidbody>();
 
         public Vector3 velocity { get; set; }
-        public float mass { get; set; } = 1f;
         public bool isKinematic { get; set; }
         public bool useGravity { get; set; } = true;
         public bool freezeRotation { get; set; }     // nothing rotates bodies here anyway
@@ -106,7 +105,7 @@ namespace UnityEngine
         // A force over one fixed step.
         public void AddForce(Vector3 force)
         {
-            velocity += force / mass * Time.fixedDeltaTime;
+            velocity += force * Time.fixedDeltaTime;
         }
 
         internal override void EngineAwake()
@@ -117,7 +116,6 @@ namespace UnityEngine
         internal override void EngineCopyFrom(Component source, System.Func<Object, Object> remap)
         {
             var r = (Rigidbody)source;
-            mass = r.mass;
             isKinematic = r.isKinematic;
             useGravity = r.useGravity;
             freezeRotation = r.freezeRotation;

@@ -139,7 +139,6 @@ namespace UnityEngine
 
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
 
         // Screen width / height unless set.
         public float aspect {
@@ -185,7 +184,6 @@ namespace UnityEngine
             var c = (Camera)source;
             fieldOfView = c.fieldOfView;
             nearClipPlane = c.nearClipPlane;
-            farClipPlane = c.farClipPlane;
             mAspect = c.mAspect;
         }
     }

@@ -4,30 +4,18 @@ namespace UnityEngine
     public static class Time
     {
         internal static double timeD;           // scaled time, kept in double so waits don't drift
-        internal static float timeScaleValue = 1f;
 
         public static float deltaTime { get; internal set; }
         public static float fixedDeltaTime { get; internal set; } = 0.02f;
         public static float time => (float)timeD;
         public static int frameCount { get; internal set; }
 
-        public static float timeScale
-        {
-            get => timeScaleValue;
-            set
-            {
-                if (value < 0f) {
-                    Debug.LogError("Time.timeScale is out of range. Needs to be between 0 and 100.");
-                    return;
-                }
-                timeScaleValue = value;
-            }
-        }
+        public static float timeScale { get; set; } = 1f;
 
         internal static void Reset()
         {
             timeD = 0;
-            timeScaleValue = 1f;
+            timeScale = 1f;
             deltaTime = 0f;
             fixedDeltaTime = 0.02f;
             frameCount = 0;

@@ -45,12 +45,6 @@ namespace UnityEngine
             set
             {
                 if (value == parentTransform) return;
-                for (Transform t = value; t != null; t = t.parentTransform) {
-                    if (t == this) {
-                        Debug.LogError("Cannot make a transform a child of itself or of one of its children.");
-                        return;
-                    }
-                }
                 Vector3 pos = position, scale = WorldScale;
                 Quaternion rot = rotation;
                 Engine.ChangeActive(gameObject, () => AttachTo(value));
