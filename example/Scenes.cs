@@ -414,31 +414,15 @@ public static class Scenes {
 	// ---- a level scene (1..10) ------------------------------------------------------------
 
 	/// <summary>
-	/// A level: the page (PageFlip, open/close and flip clips) holding the WorldManager tagged
-	/// GameController, the ground, the player, the entry and exit doors, three orbs, a key and a
-	/// narrator. Positions are on the page; the player enters at (0, 1, -4) and walks to (0, 1, -2).
+	/// A level: the page of Page<WorldManager>, the player, the entry and exit doors, three orbs, a
+	/// key and a narrator. Positions are on the page; the player enters at (0, 1, -4) and walks to
+	/// (0, 1, -2).
 	/// </summary>
 	public static void BuildLevel(int index) {
-		GameObject page = Root("Page " + index);
-		const float pageTurn = 2f, flip = 1f;
-		Clips(page, false,
-			Clip("pageOpen", pageTurn, (0f, "transitionPageStartSound"), (pageTurn, "transitionPageDownEndSound")),
-			Clip("pageClose", pageTurn, (0f, "transitionPageStartSound"), (pageTurn, "transitionPageEndSound")),
-			FlipClip("leftFlip", flip), FlipClip("rightFlip", flip));
-		var pageFlip = page.AddComponent<PageFlip>();
-
-		GameObject worldObject = Child(page, "World");
-		worldObject.tag = "GameController";
-		var world = worldObject.AddComponent<WorldManager>();
-		world.sceneIndex = index;
-		world.page = page;
-		world.pageFlip = pageFlip;
+		WorldManager world = Page<WorldManager>(index);
+		GameObject page = world.page;
 		world.timeScore = 60;
 		world.flipScore = 2;
-		world.mainCamera = Camera.main;
-		world.playerCamera = world.mainCamera ? world.mainCamera.GetComponent<PlayerCamera>() : null;
-
-		Child(page, "Ground", new Vector3(0, -0.5f, 0)).AddComponent<BoxCollider>().size = new Vector3(20, 1, 20);
 		// The player walks in from the entry door to (0, 1, -2) and gets control facing 30 degrees
 		// to the right of the page's z axis: the first orb lies two steps ahead, the key two steps
 		// to the right and the exit door's trigger two steps further on.
@@ -451,6 +435,32 @@ public static class Scenes {
 		Key(page, new Vector3(2.2f, 1, -3.25f));
 		Narrator(page, new Vector3(-5, 1, -3));
 		page.SetActive(true);
+	}
+
+	/// <summary>
+	/// The inactive page of level `index` (PageFlip, open/close and flip clips) holding a world of
+	/// type T tagged GameController, and the ground.
+	/// </summary>
+	public static T Page<T>(int index) where T : WorldManager {
+		GameObject page = Root("Page " + index);
+		const float pageTurn = 2f, flip = 1f;
+		Clips(page, false,
+			Clip("pageOpen", pageTurn, (0f, "transitionPageStartSound"), (pageTurn, "transitionPageDownEndSound")),
+			Clip("pageClose", pageTurn, (0f, "transitionPageStartSound"), (pageTurn, "transitionPageEndSound")),
+			FlipClip("leftFlip", flip), FlipClip("rightFlip", flip));
+		var pageFlip = page.AddComponent<PageFlip>();
+
+		GameObject worldObject = Child(page, "World");
+		worldObject.tag = "GameController";
+		var world = worldObject.AddComponent<T>();
+		world.sceneIndex = index;
+		world.page = page;
+		world.pageFlip = pageFlip;
+		world.mainCamera = Camera.main;
+		world.playerCamera = world.mainCamera ? world.mainCamera.GetComponent<PlayerCamera>() : null;
+
+		Child(page, "Ground", new Vector3(0, -0.5f, 0)).AddComponent<BoxCollider>().size = new Vector3(20, 1, 20);
+		return world;
 	}
 
 	static AnimationClip FlipClip(string name, float length) {

@@ -4,19 +4,12 @@ using Xunit;
 public class CinematicTests : GameTest {
 	GameObject page;
 
-	// A first level built as Scenes.BuildLevel does, with a world of type T; Open() wakes it.
+	// A first level's page with a world of type T and the player, as Scenes.BuildLevel builds it;
+	// Open() wakes it.
 	T Level<T>() where T : WorldManager {
 		SharedAssets();
-		page = Scenes.Root("Page");
-		Scenes.Clips(page, false, Scenes.Clip("pageOpen", 2), Scenes.Clip("pageClose", 2), Scenes.Clip("leftFlip", 1), Scenes.Clip("rightFlip", 1));
-		GameObject go = Scenes.Child(page, "World");
-		go.tag = "GameController";
-		T world = go.AddComponent<T>();
-		world.page = page;
-		world.pageFlip = page.AddComponent<PageFlip>();
-		world.mainCamera = Camera.main;
-		world.playerCamera = Camera.main.GetComponent<PlayerCamera>();
-		Scenes.Child(page, "Ground", new Vector3(0, -0.5f, 0)).AddComponent<BoxCollider>().size = new Vector3(20, 1, 20);
+		T world = Scenes.Page<T>(0);
+		page = world.page;
 		Scenes.Player(page, world, new Vector3(0, 1, -2));
 		return world;
 	}
