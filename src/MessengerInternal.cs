@@ -12,26 +12,24 @@ static public class MessengerInternal {
     public const MessengerMode DEFAULT_MODE = MessengerMode.DONT_REQUIRE_LISTENER;
 
     static public void OnListenerAdding(string eventType, Delegate listenerBeingAdded) {
-        Delegate d;
-        if (!eventTable.TryGetValue(eventType, out d)) {
-            eventTable.Add(eventType, null);
-        }
-        else if (d != null && d.GetType() != listenerBeingAdded.GetType()) {
-            throw new ListenerException(string.Format("Event \"{0}\" has listeners of type {1}; a listener of type {2} can't be added.",
-                eventType, d.GetType().Name, listenerBeingAdded.GetType().Name));
-        }
+        CheckListener(eventType, listenerBeingAdded, "added");
     }
 
+    // The handler may already be gone (e.g. it removed itself): the empty entry lets the caller's
+    // subtraction run, and OnListenerRemoved drops it again.
     static public void OnListenerRemoving(string eventType, Delegate listenerBeingRemoved) {
+        CheckListener(eventType, listenerBeingRemoved, "removed");
+    }
+
+    // Gives the event an empty entry if it has none; throws if its listeners are of another type.
+    static void CheckListener(string eventType, Delegate listener, string action) {
         Delegate d;
         if (!eventTable.TryGetValue(eventType, out d)) {
-            // The handler is already gone (e.g. it removed itself): an empty entry lets the caller's
-            // subtraction run, and OnListenerRemoved drops it again.
             eventTable.Add(eventType, null);
         }
-        else if (d != null && d.GetType() != listenerBeingRemoved.GetType()) {
-            throw new ListenerException(string.Format("Event \"{0}\" has listeners of type {1}; a listener of type {2} can't be removed.",
-                eventType, d.GetType().Name, listenerBeingRemoved.GetType().Name));
+        else if (d != null && d.GetType() != listener.GetType()) {
+            throw new ListenerException(string.Format("Event \"{0}\" has listeners of type {1}; a listener of type {2} can't be {3}.",
+                eventType, d.GetType().Name, listener.GetType().Name, action));
         }
     }
 

@@ -15,15 +15,8 @@ public class PlayerGUI : MonoBehaviour {
 		}
 		// A bounce out still running must not hide the HUD afterwards.
 		StopAllCoroutines();
-		foreach (Renderer renderer in gui.GetComponentsInChildren<Renderer>()) {
-			renderer.enabled = true;
-		}
-		if (gui.animation && gui.animation.clip) {
-			AnimationClip bounce = gui.animation.clip;
-			gui.animation[bounce.name].normalizedTime = 0.0f;
-			gui.animation[bounce.name].speed = 1.0f;
-			gui.animation.Play();
-		}
+		showRenderers(gui, true);
+		playBounce(gui, 0.0f, 1.0f);
 	}
 
 	public void bounceOut() {
@@ -36,15 +29,27 @@ public class PlayerGUI : MonoBehaviour {
 
 	IEnumerator disappear() {
 		Transform gui = GameManager.commonAssets.guiCamera;
-		if (gui.animation && gui.animation.clip) {
-			AnimationClip bounce = gui.animation.clip;
-			gui.animation[bounce.name].normalizedTime = 1.0f;
-			gui.animation[bounce.name].speed = -1.0f;
-			gui.animation.Play();
-			yield return new WaitForSeconds(gui.animation[bounce.name].length);
+		if (playBounce(gui, 1.0f, -1.0f)) {
+			yield return new WaitForSeconds(gui.animation.clip.length);
 		}
+		showRenderers(gui, false);
+	}
+
+	// Plays the HUD's clip from that point (0..1) at that speed; false when it has none.
+	bool playBounce(Transform gui, float from, float speed) {
+		if (!gui.animation || !gui.animation.clip) {
+			return false;
+		}
+		AnimationState bounce = gui.animation[gui.animation.clip.name];
+		bounce.normalizedTime = from;
+		bounce.speed = speed;
+		gui.animation.Play();
+		return true;
+	}
+
+	void showRenderers(Transform gui, bool shown) {
 		foreach (Renderer renderer in gui.GetComponentsInChildren<Renderer>()) {
-			renderer.enabled = false;
+			renderer.enabled = shown;
 		}
 	}
 }
