@@ -144,7 +144,7 @@ namespace UnityEngine
         }
 
         // Calls the method, logging what it throws; a returned IEnumerator runs as a coroutine.
-        static bool Call(MonoBehaviour mb, MethodInfo m, object value)
+        static void Call(MonoBehaviour mb, MethodInfo m, object value)
         {
             object[] args = null;
             if (m.GetParameters().Length == 1) {
@@ -154,10 +154,8 @@ namespace UnityEngine
             try {
                 object result = m.Invoke(mb, BindingFlags.DoNotWrapExceptions, null, args, null);
                 if (result is IEnumerator routine) StartCoroutine(mb, routine);
-                return true;
             } catch (Exception e) {
                 LogException(e);
-                return false;
             }
         }
 

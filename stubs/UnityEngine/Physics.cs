@@ -231,9 +231,7 @@ namespace UnityEngine
 
         public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers)
         {
-            List<RaycastHit> hits = Cast(start, end - start, Vector3.Distance(start, end), layerMask);
-            hitInfo = hits.Count > 0 ? hits[0] : default(RaycastHit);
-            return hits.Count > 0;
+            return Raycast(new Ray(start, end - start), out hitInfo, Vector3.Distance(start, end), layerMask);
         }
 
         // Nearest first.

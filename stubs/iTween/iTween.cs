@@ -122,7 +122,7 @@ public class iTween : MonoBehaviour {
 	// Time.deltaTime / time of the way (all of it when time <= deltaTime).
 	public static void MoveUpdate(GameObject target, Vector3 position, float time) {
 		Transform tr = target.transform;
-		tr.position = tr.position + (position - tr.position) * Step(time);
+		tr.position = Vector3.Lerp(tr.position, position, Step(time));
 	}
 
 	public static void RotateUpdate(GameObject target, Vector3 rotation, float time) {
@@ -139,23 +139,21 @@ public class iTween : MonoBehaviour {
 	}
 
 	public static void Stop() {
-		foreach (iTween t in tweens.ToArray()) {
-			t.End();
-		}
+		StopWhere(t => true);
 	}
 
 	public static void StopByName(string name) {
-		foreach (iTween t in tweens.ToArray()) {
-			if (t.tweenName == name) {
-				t.End();
-			}
-		}
+		StopWhere(t => t.tweenName == name);
 	}
 
 	// Ends the tweens of that name on that object only.
 	public static void StopByName(GameObject target, string name) {
+		StopWhere(t => t.tweenName == name && t.gameObject == target);
+	}
+
+	static void StopWhere(Predicate<iTween> match) {
 		foreach (iTween t in tweens.ToArray()) {
-			if (t.tweenName == name && t.gameObject == target) {
+			if (match(t)) {
 				t.End();
 			}
 		}
@@ -177,7 +175,7 @@ public class iTween : MonoBehaviour {
 		for (int i = 1; i < path.Length; i++) {
 			float length = Vector3.Distance(path[i - 1], path[i]);
 			if (left <= length && length > 0f) {
-				return path[i - 1] + (path[i] - path[i - 1]) * (left / length);
+				return Vector3.Lerp(path[i - 1], path[i], left / length);
 			}
 			left -= length;
 		}
@@ -194,11 +192,7 @@ public class iTween : MonoBehaviour {
 	}
 
 	static iTween Launch(GameObject target, Kind kind, Hashtable args) {
-		foreach (iTween old in tweens.ToArray()) {
-			if (old.kind == kind && !old.done && old.gameObject == target) {
-				old.End();
-			}
-		}
+		StopWhere(old => old.kind == kind && !old.done && old.gameObject == target);
 		iTween t = target.AddComponent<iTween>();
 		t.kind = kind;
 		t.duration = args.Contains("time") ? Convert.ToSingle(args["time"]) : 1f;
@@ -246,7 +240,7 @@ public class iTween : MonoBehaviour {
 			if (path != null) {
 				tr.position = PointOnPath(path, p);
 			} else {
-				tr.position = end ? to : from + (to - from) * p;
+				tr.position = end ? to : Vector3.Lerp(from, to, p);
 			}
 			break;
 		case Kind.Rotate:
@@ -260,11 +254,11 @@ public class iTween : MonoBehaviour {
 			}
 			break;
 		case Kind.Scale:
-			tr.localScale = end ? to : from + (to - from) * p;
+			tr.localScale = end ? to : Vector3.Lerp(from, to, p);
 			break;
 		case Kind.Color:
-			Color c = end ? toColor : new Color(fromColor.r + (toColor.r - fromColor.r) * p, fromColor.g + (toColor.g - fromColor.g) * p,
-				fromColor.b + (toColor.b - fromColor.b) * p, fromColor.a + (toColor.a - fromColor.a) * p);
+			Color c = end ? toColor : new Color(Mathf.Lerp(fromColor.r, toColor.r, p), Mathf.Lerp(fromColor.g, toColor.g, p),
+				Mathf.Lerp(fromColor.b, toColor.b, p), Mathf.Lerp(fromColor.a, toColor.a, p));
 			if (tweenLight != null) {
 				tweenLight.color = c;
 			} else if (tweenRenderer != null) {
@@ -283,8 +277,7 @@ public class iTween : MonoBehaviour {
 				oncompleteTarget.SendMessage(oncomplete);
 			}
 		} finally {
-			running.Remove(this);
-			Destroy(this);
+			End();
 		}
 	}
 
