@@ -22,6 +22,7 @@ public class AmbienceFade : MonoBehaviour {
         if (currentClip != null && newClip.name == currentClip.name)
             return;
         currentClip = newClip;
+        StopAllCoroutines();
         
         // The first clip only fades in; later calls fade out the active source while the other one
         // fades in.
@@ -97,8 +98,8 @@ public class AmbienceFade : MonoBehaviour {
         }
         else
         {
-            // The source stops only after the fade has run out, so a fade-in started on the same
-            // source before that is cut off.
+            // The source stops only after the fade has run out; changeAmbience stops the pending
+            // fades before it reuses the source.
             audioSource.Stop();
         }
     }

@@ -185,9 +185,9 @@ public class DialogueActor : MonoBehaviour {
 	}
 	
 	void newDialogueHandler(){
-		// The marker is hidden whenever the right page is not down, even for left-page actors.
+		// The marker is hidden whenever the actor's own page is not down.
 		if((bLeftPage && !pageFlip.leftDown) ||
-			(!pageFlip.rightDown)){
+			(!bLeftPage && !pageFlip.rightDown)){
 			disableNotification();
 			return;
 		}
@@ -235,5 +235,9 @@ public class DialogueActor : MonoBehaviour {
 			ren.enabled = false;
 		}
 		exclamationEnabled = false;
+	}
+	
+	void OnDestroy(){
+		Messenger.RemoveListener("advanceDialogue", new Callback(advanceDialogue));
 	}
 }

@@ -110,7 +110,7 @@ public class DialogueNPC : MonoBehaviour {
 				setNarrationTime();	
 			}
 		} else if( currentState == HINTING ) {
-			if( Mathf.Approximately( audio.time, audio.clip.length) ) {
+			if( Mathf.Approximately( audio.time, audio.clip.length) || ( audio.isPlaying == false && !_paused ) ) {
 				hintComplete = true;
 				// After a hint, the transition line plays and then narration resumes only if it
 				// was not finished.
@@ -120,14 +120,14 @@ public class DialogueNPC : MonoBehaviour {
 					switchState(NULL);
 			}
 		} else if( currentState == YELLING ) {
-			if( Mathf.Approximately( audio.time, audio.clip.length) ) {
+			if( Mathf.Approximately( audio.time, audio.clip.length) || ( audio.isPlaying == false && !_paused ) ) {
 				if( narrationComplete == false )
 					switchState( TRANSITIONING );
 				else
 					switchState(NULL);
 			}
 		} else if( currentState == TRANSITIONING ) {
-			if( Mathf.Approximately( audio.time, audio.clip.length ) ) {
+			if( Mathf.Approximately( audio.time, audio.clip.length ) || ( audio.isPlaying == false && !_paused ) ) {
 				if( narrationComplete == false )
 					switchState( NARRATING );
 				else
@@ -137,9 +137,6 @@ public class DialogueNPC : MonoBehaviour {
 	}
 	
 	void switchState( int newState ) {
-		if( currentState == NARRATING )
-			recordedNarrationTime = audio.time;
-		
 		currentState = newState;
 		
 		audio.Stop();
@@ -154,7 +151,6 @@ public class DialogueNPC : MonoBehaviour {
 			// Only the first hint is delayed; after five seconds later requests play hint 1, and
 			// nothing moves past index 1.
 			if( currentHint == 0 ) {
-				StopAllCoroutines();
 				StartCoroutine( setHintClip() );
 			}
 		}

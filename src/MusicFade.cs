@@ -20,6 +20,7 @@ public class MusicFade : MonoBehaviour {
         if (currentClip != null && newClip.name == currentClip.name)
             return;
         currentClip = newClip;
+        StopAllCoroutines();
 
         if (currentTrack == 0)
         {
@@ -69,7 +70,7 @@ public class MusicFade : MonoBehaviour {
     }
     
     /// <summary>
-    /// Calls Stop only at the end, so the source is silent and free before it is reused.
+    /// Calls Stop only at the end; changeTrack stops the pending fades before it reuses the source.
     /// </summary>
     IEnumerator fadeOut(float originalTime, float currentTime, AudioSource audioSource)
     {

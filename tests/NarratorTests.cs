@@ -109,10 +109,8 @@ public class NarratorTests : GameTest {
 		NothingLogged();
 	}
 
-	[Fact]
-	public void QuestMarkerShowsWhileItsPageIsDownAndConversationMovesCameraAndPlayer() {
-		world = FirstLevel();
-		GameObject go = Scenes.Root("Quest Giver", new Vector3(3, 0, 3));
+	static DialogueActor Actor(Vector3 position) {
+		GameObject go = Scenes.Root("Quest Giver", position);
 		Renderer marker = Scenes.Shape(go, "Exclamation", new Vector3(0, 2, 0));
 		Scenes.Child(go, "Dialogue Camera", new Vector3(0, 2, -3)).AddComponent<Camera>();
 		var actor = go.AddComponent<DialogueActor>();
@@ -121,12 +119,23 @@ public class NarratorTests : GameTest {
 		actor.hintMaterial = Scenes.Paint("hint");
 		actor.playerPosition = Scenes.Child(go, "Player Spot", new Vector3(0, 1, -1)).transform;
 		go.SetActive(true);
+		return actor;
+	}
+
+	[Fact]
+	public void QuestMarkerShowsWhileItsPageIsDownAndConversationMovesCameraAndPlayer() {
+		world = FirstLevel();
+		DialogueActor actor = Actor(new Vector3(3, 0, 3));
+		Renderer marker = actor.exclamation.renderer;
+		// Below y = 0 an actor stands on the left page and follows that page alone.
+		Renderer leftMarker = Actor(new Vector3(-3, -1, 3)).exclamation.renderer;
 		Engine.Run(0.1f);
-		Assert.True(marker.enabled);
+		Assert.True(marker.enabled && leftMarker.enabled);
 		Assert.Same(actor.objectiveMaterial, marker.material);
 		world.pageFlip.rightFlipped = true;
 		Engine.Run(0.1f);
 		Assert.False(marker.enabled);
+		Assert.True(leftMarker.enabled);
 		world.pageFlip.rightFlipped = false;
 		Engine.Run(3);
 		Assert.True(marker.enabled);
