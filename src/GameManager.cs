@@ -124,11 +124,11 @@ public class GameManager : MonoBehaviour
 			currentPage.animation[currentWorld.openAnim.name].speed = -transitionAnimRate;
 		}else{
 			if(lastPage != null){
-				lastPage.animation.clip = lastWorld.closeAnim;
-				// Here the state is looked up by openAnim's name, while the clip assigned is
-				// closeAnim.
-				lastPage.animation[lastWorld.openAnim.name].normalizedTime = 1.0f;
-				lastPage.animation[lastWorld.openAnim.name].speed = -transitionAnimRate;
+				// Mirrors the forward turn: the old page plays its open clip forward, as
+				// levelToMenuTransition does for a reverse exit.
+				lastPage.animation.clip = lastWorld.openAnim;
+				lastPage.animation[lastWorld.openAnim.name].normalizedTime = 0.0f;
+				lastPage.animation[lastWorld.openAnim.name].speed = transitionAnimRate;
 				GameObject.Destroy(lastWorld);
 				if(!skipAnimations){
 					lastPage.animation.Play();

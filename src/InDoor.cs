@@ -203,7 +203,7 @@ public class InDoor : MonoBehaviour {
 		doorPivot.animation.Play();	
 		
 		if( doorLight != null )
-			StartCoroutine( lightSubtract( 0f, 0f ) );
+			StartCoroutine( lightSubtract( maxLightRange, maxLightIntensity ) );
 		
 		if( doorParticle != null )
 			doorParticle.emit = false;

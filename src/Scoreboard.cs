@@ -261,8 +261,7 @@ public class Scoreboard : MonoBehaviour
 			//keep playing counter loop whilst counting
 			counterSource.clip = counterLoopSound;
 			counterSource.loop = true;
-			// Play is called every frame while counting, which restarts the clip each frame.
-			counterSource.Play();
+			if(!counterSource.isPlaying) counterSource.Play();
 
 			if(Input.GetButtonDown("Select"))
 			{
@@ -278,8 +277,8 @@ public class Scoreboard : MonoBehaviour
 			}
 
 			// This is checked before this frame's steps, so completion is seen one frame later,
-			// and the result is saved in the next Update.
-			mScoresCounted = scoreCounterSet[0] && scoreCounterSet[1] && scoreCounterSet[2];
+			// and the result is saved in the next Update; a skip ends the count at once.
+			mScoresCounted = mSkipped || (scoreCounterSet[0] && scoreCounterSet[1] && scoreCounterSet[2]);
 
 			if(!scoreCounterSet[0] || !scoreCounterSet[1])
 			{
@@ -317,8 +316,8 @@ public class Scoreboard : MonoBehaviour
 			// lower stored value means a better rank. Example: gold and silver badges give 3 - 2 =
 			// 1.
 			int currentRank = Mathf.Abs(3 - totalRank);
-			// levelNumber must be at least 1 here, or the index becomes -1.
-			if(currentRank < GameManager.levelRanks[levelNumber - 1])
+			//don't save levelRank if player is in the end cutscene
+			if(levelNumber > 0 && currentRank < GameManager.levelRanks[levelNumber - 1])
 			{
 				GameManager.levelRanks[levelNumber - 1] = currentRank;
 			}
@@ -544,8 +543,8 @@ public class Scoreboard : MonoBehaviour
 		float seconds = Mathf.FloorToInt(remainder/10.0f);
 		float halfseconds = remainder%10.0f;
 		
-		// Above ten minutes the display shows 9:59, the largest value it can hold.
-		if(minutes > 10.0f)
+		// From ten minutes on the display shows 9:59, the largest value it can hold.
+		if(minutes >= 10.0f)
 		{
 			renderers[0].material.mainTextureOffset = new Vector2(0, 0.9f);
 			renderers[1].material.mainTextureOffset = new Vector2(0, 0.5f);

@@ -26,7 +26,7 @@ public class ScoreboardMap : MonoBehaviour
         Messenger.AddListener(ListenerNames.TRANSITION_OUT, moveToEnd);
 
         //level -1 to account for index
-		currentPath = Mathf.Clamp((GameManager.currentScene - 1), 0, 9);
+		currentPath = Mathf.Clamp((GameManager.currentScene - 1), 0, 8);
         moveIcon.transform.parent = destinations[currentPath];
         moveIcon.transform.position = destinations[currentPath].position;
         moveIcon.transform.rotation = destinations[currentPath].rotation;
@@ -79,7 +79,7 @@ public class ScoreboardMap : MonoBehaviour
             atDestination = true;
             iTween.StopByName("MapIconMove");
             moveIcon.transform.position = paths[currentPath][paths[currentPath].Length - 1];
-            Instantiate(GameManager.commonAssets.collectionParticle, paths[currentPath][0], Quaternion.identity);
+            Instantiate(GameManager.commonAssets.collectionParticle, moveIcon.transform.position, Quaternion.identity);
         }
 
     }//update

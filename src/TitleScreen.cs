@@ -78,8 +78,8 @@ public class TitleScreen : MonoBehaviour
 	
 	protected void Update()
 	{
-		// This runs once: it clears the flag and destroys the object in the same frame, so the
-		// menu transition is never started twice.
+		// This runs once: it clears the flag, so the menu transition is never started twice. The
+		// object goes now, or with the scroll camera if the scroll is still sliding away.
 		if( bookOpenable )
 		{
 			mainMenuScript.allowOpen = true;
@@ -103,7 +103,7 @@ public class TitleScreen : MonoBehaviour
 			
 			bookOpenable = false;
 			
-			Destroy( gameObject );
+			if( !scrollCamera ) Destroy( gameObject );
 		}
 	}
 	
@@ -266,5 +266,6 @@ public class TitleScreen : MonoBehaviour
 	void destroyScroll()
 	{
 		Destroy( scrollCamera.gameObject );
+		if( mainMenuScript.allowOpen ) Destroy( gameObject );
 	}
 }

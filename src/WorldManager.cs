@@ -104,7 +104,7 @@ public class WorldManager : MonoBehaviour {
         }
         disableCameras();
         // Orb total is counted once at wake, so collectibles spawned later are not in the goal.
-        mTotalOrbCount = GameObject.FindGameObjectsWithTag("Collectible").Length;
+        mTotalOrbCount = page.GetComponentsInChildren<Collectible>().Length;
         // A level without a Key-tagged object starts with the key already found.
         if (!GameObject.FindGameObjectWithTag("Key")) {
             mKeyFound = true;

@@ -38,6 +38,7 @@ public class IntroAndMenuTests : GameTest {
 		Assert.False(title);
 		Assert.False(back);
 		Assert.Equal(title.scrollDestination.position, title.legalScreen.transform.position);
+		Assert.False(title.scrollCamera);
 		NothingLogged();
 	}
 

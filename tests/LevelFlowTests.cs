@@ -61,6 +61,7 @@ public class LevelFlowTests : GameTest {
 		Renderer body = next.playerModel.GetComponentInChildren<Renderer>();
 		InDoor door = next.page.GetComponentInChildren<InDoor>();
 		Assert.Equal(2, next.sceneIndex);
+		Assert.Equal(3, next.totalOrbCount);
 		Assert.Equal(2, entered());
 		Assert.True(next.page.animation.isPlaying && first.page.animation.isPlaying);
 		Assert.Equal(0f, body.material.color.a);
@@ -78,6 +79,20 @@ public class LevelFlowTests : GameTest {
 		Assert.Equal(door.playerEndPosition.position.z, next.player.position.z, 3);
 		Assert.True(next.playerController.canMove && next.playerController.isActive);
 		Assert.True(GameManager.commonAssets.guiCamera.animation.isPlaying);
+		NothingLogged();
+	}
+
+	[Fact]
+	public void AReverseTurnFoldsThePreviousPageAwayWithItsOpenClipAtTheTransitionRate() {
+		WorldManager first = FirstLevel(1);
+		Scenes.Register();
+		GameManager.reverseTransition = true;
+		GameManager.transitionAnimRate = 0.5f;
+		GameManager.transitionOut(2);
+		Engine.Run(0.4f);
+		AnimationState open = first.page.animation[first.openAnim.name];
+		Assert.True(open.enabled);
+		Assert.Equal(0.2f, open.time, 3);
 		NothingLogged();
 	}
 
@@ -159,6 +174,10 @@ public class LevelFlowTests : GameTest {
 		Engine.Run(10);
 		Assert.False(board);
 		Assert.Equal(1, GameManager.levelRanks[4]);
+		board = Board(0, 95, 40, 12, 15, 9, 4);
+		Engine.Run(10);
+		Assert.False(board);
+		NothingLogged();
 	}
 
 	[Fact]
