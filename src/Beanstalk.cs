@@ -66,6 +66,8 @@ public class Beanstalk : MonoBehaviour
 		
 		if( growInstantly )
 		{
+			// Start has not run yet, and it sets the source grow plays on.
+			Start();
 			grow();
 		}
 	}
@@ -162,6 +164,14 @@ public class Beanstalk : MonoBehaviour
 			animation[growAnim.name].normalizedTime = animTime;
 			animation.clip = growAnim;
 			animation.Play();
+		}
+		else if( currentState == 2 )
+		{
+			// The playing stage runs on into the full-grown one, so its leaves bloom now.
+			foreach( BeanLeaf beanleaf in leaves_sproutAtFullGrown )
+			{
+				beanleaf.bloom( animRate );
+			}
 		}
 	}
 	

@@ -81,7 +81,7 @@ public class Water : MonoBehaviour
         }
 
         // Always four entries in north, south, east, west order, even for unassigned points, so
-        // Update reads east/west flags at i + 2.
+        // Update reads each point's flag by which point it is.
         staticPoints.Add (northReset_static);
         staticPoints.Add (southReset_static);
         staticPoints.Add (eastReset_static);
@@ -197,7 +197,7 @@ public class Water : MonoBehaviour
                 for (int i = 0; i < zResetPoints.Count; ++i) {
                     // Non-static north/south points slide along x to follow the player, keeping
                     // their original y and z.
-                    if (!staticPoints [i]) {
+                    if (!staticPoints [zResetPoints [i] == northResetPoint ? 0 : 1]) {
                         Vector3 defaultPos = zResetDefaultPosition [i];
 
                         if (player != null) {
@@ -209,7 +209,7 @@ public class Water : MonoBehaviour
 
             if (xResetPoints.Count > 0) {
                 for (int i = 0; i < xResetPoints.Count; ++i) {
-                    if (!staticPoints [i + 2]) {
+                    if (!staticPoints [xResetPoints [i] == eastResetPoint ? 2 : 3]) {
                         Vector3 defaultPos = xResetDefaultPosition [i];
                         
                         if (player != null) {
@@ -242,16 +242,12 @@ public class Water : MonoBehaviour
         if (other.transform == player && !playerFallenIn) {
             playerFallenIn = true;
 
-            Instantiate (splashParticle, other.contacts[0].point, Quaternion.Euler (this.transform.eulerAngles - startRotation));
-
-            // Finds the splash by its clone name; with two splashes alive this may return the
-            // other one.
-            GameObject splash = GameObject.Find ("Splash(Clone)");
+            GameObject splash = (GameObject)Instantiate (splashParticle, other.contacts[0].point, Quaternion.Euler (this.transform.eulerAngles - startRotation));
 
             splash.transform.parent = this.transform;
 
-            splashParticle.AddComponent<AudioSource> ();
-            splashParticle.audio.PlayOneShot (waterSound[UnityEngine.Random.Range(0, waterSound.Length)]);
+            splash.AddComponent<AudioSource> ();
+            splash.audio.PlayOneShot (waterSound[UnityEngine.Random.Range(0, waterSound.Length)]);
 
             world.disablePlayerInput (true, true, true);
 
@@ -279,14 +275,12 @@ public class Water : MonoBehaviour
         if (other.transform == player && !playerFallenIn) {
             playerFallenIn = true;
             
-            Instantiate (splashParticle, other.contacts[0].point, Quaternion.Euler (this.transform.eulerAngles - startRotation));
-            
-            GameObject splash = GameObject.Find ("Splash(Clone)");
+            GameObject splash = (GameObject)Instantiate (splashParticle, other.contacts[0].point, Quaternion.Euler (this.transform.eulerAngles - startRotation));
             
             splash.transform.parent = this.transform;
             
-            splashParticle.AddComponent<AudioSource> ();
-            splashParticle.audio.PlayOneShot (waterSound[UnityEngine.Random.Range(0, waterSound.Length)]);
+            splash.AddComponent<AudioSource> ();
+            splash.audio.PlayOneShot (waterSound[UnityEngine.Random.Range(0, waterSound.Length)]);
             
             world.disablePlayerInput (true, true, true);
             

@@ -42,7 +42,8 @@ public class WaterContainer : MonoBehaviour
     PageFlip pageFlip;
 
     /// <summary>
-    /// Nothing here ever assigns this value, so it always holds 0.
+    /// The interactive object's time when the fill clip took the animation over, given back when
+    /// a fill is left unfinished.
     /// </summary>
     private float savedInteractAnimTime;   
 	
@@ -135,7 +136,7 @@ public class WaterContainer : MonoBehaviour
         }
         else
         {
-            if ( waterParticle.emit ) { waterParticle.emit = false; }
+            if ( waterParticle != null && waterParticle.emit ) { waterParticle.emit = false; }
         }
     }
 
@@ -229,6 +230,7 @@ public class WaterContainer : MonoBehaviour
             {
                 if ( !animation.isPlaying )
                 {
+                    if ( GetComponent<InteractiveObject>() ) { savedInteractAnimTime = GetComponent<InteractiveObject>().animTime; }
                     animation[fillAnim.name].normalizedTime = mAnimTime;
                     animation[fillAnim.name].speed = 1 * animRate;
                     animation.clip = fillAnim;

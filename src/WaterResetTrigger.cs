@@ -49,11 +49,11 @@ public class WaterResetTrigger : MonoBehaviour {
         this.gameObject.layer = 2;
         this.renderer.enabled = false;
 
-        // Extents are already world-space, so the scale factor applies scale twice to the bounds.
-        xMin = transform.position.x - this.collider.bounds.extents.x * transform.localScale.x;
-        xMax = transform.position.x + this.collider.bounds.extents.x * transform.localScale.x;
-        zMin = transform.position.z - this.collider.bounds.extents.z * transform.localScale.z;
-        zMax = transform.position.z + this.collider.bounds.extents.z * transform.localScale.z;
+        // Extents are already world-space, scale included.
+        xMin = transform.position.x - this.collider.bounds.extents.x;
+        xMax = transform.position.x + this.collider.bounds.extents.x;
+        zMin = transform.position.z - this.collider.bounds.extents.z;
+        zMax = transform.position.z + this.collider.bounds.extents.z;
     }
 
 	// Use this for initialization
@@ -103,6 +103,7 @@ public class WaterResetTrigger : MonoBehaviour {
 
     void OnTriggerExit(Collider other)
     {
-        mInTrigger = false;
+        if (other.tag == "Player")
+            mInTrigger = false;
     }
 }

@@ -36,6 +36,9 @@ public class WaterTests : GameTest {
 		Hold(0.6f, "Horizontal=-1");
 		Assert.False(world.playerController.canMove);
 		Assert.Equal(0, body.color.a);
+		// The splash rides the water and its sound plays from it, not from the prefab.
+		Assert.Null(GameManager.commonAssets.splashParticle.GetComponent<AudioSource>());
+		Assert.True(water.GetComponentInChildren<Splash>().audio.isPlaying);
 		Engine.Run(1.5f);
 		Assert.True(world.pageFlip.leftDown);
 		Assert.Equal(22.5f, world.mainCamera.transform.eulerAngles.x, 3);
@@ -64,8 +67,10 @@ public class WaterTests : GameTest {
 		Water special = Pool(new Vector3(4, -0.4f, -6.5f), new Vector3(2, 1, 3));
 		special.westResetPoint = Point(special, new Vector3(6.5f, 1, -6.5f));
 		special.westReset_static = true;
+		// A scaled zone: its box is 1.5 wide in the world, so the point it gives is at most x = 2.
 		GameObject zone = Root("Reset Zone", new Vector3(1.25f, 1, -6.5f));
-		zone.AddComponent<BoxCollider>().size = new Vector3(1.5f, 2, 2);
+		zone.transform.localScale = new Vector3(2, 1, 1);
+		zone.AddComponent<BoxCollider>().size = new Vector3(0.75f, 2, 2);
 		zone.AddComponent<MeshRenderer>();
 		special.specialResetTriggers = new[] { zone.AddComponent<WaterResetTrigger>() };
 		foreach (GameObject go in new[] { bySide.gameObject, nearest.gameObject, special.gameObject, zone }) {
@@ -92,7 +97,8 @@ public class WaterTests : GameTest {
 		Clips(go, false, Clip("fill", 1));
 		var container = go.AddComponent<WaterContainer>();
 		container.infiniteWater = infinite;
-		container.waterParticle = Child(go, "Pouring").AddComponent<ParticleEmitter>();
+		// A finite container may go without a particle (Awake allows it).
+		container.waterParticle = infinite ? Child(go, "Pouring").AddComponent<ParticleEmitter>() : null;
 		container.wellPour = Sound(go, "Pour Sound");
 		GameObject trigger = Child(go, "Pour Trigger");
 		trigger.transform.position = pour;
@@ -110,26 +116,37 @@ public class WaterTests : GameTest {
 		return leaf.AddComponent<BeanLeaf>();
 	}
 
-	[Fact]
-	public void TheUprightWellWatersTheBeanstalkWhichGrowsByStagesAndAgainAtSunrise() {
-		WaterContainer well = Container(new Vector3(6, 1, 1), true, new Vector3(6, 2, 5)).waterContainer;
+	// A stalk where the well pours: its grow clip pauses at two checkpoints, and a leaf blooms at
+	// each later stage (none for a stalk growing instantly, which grows as it wakes).
+	static Beanstalk Stalk(bool growInstantly = false) {
 		GameObject go = Root("Beanstalk", new Vector3(6, 2, 5));
 		go.AddComponent<BoxCollider>().size = new Vector3(2, 4, 2);
 		go.AddComponent<Rigidbody>().isKinematic = true;
 		Clips(go, false, Clip("grow", 4, (1, "animationCheckpoint"), (2, "animationCheckpoint"), (4, "animationEnd")));
 		var stalk = go.AddComponent<Beanstalk>();
 		stalk.beanstalks = new[] { Shape(go, "Sprout").gameObject, Shape(go, "Half Grown").gameObject, Shape(go, "Full Grown").gameObject };
-		stalk.leaves_sproutAtHalfGrown = new[] { Leaf(go) };
-		stalk.leaves_sproutAtFullGrown = new[] { Leaf(go) };
+		stalk.leaves_sproutAtHalfGrown = growInstantly ? new BeanLeaf[0] : new[] { Leaf(go) };
+		stalk.leaves_sproutAtFullGrown = growInstantly ? new BeanLeaf[0] : new[] { Leaf(go) };
 		stalk.cameraTransform = Root("Beanstalk View", new Vector3(3, 4, 0)).transform;
+		stalk.growInstantly = growInstantly;
 		go.SetActive(true);
+		return stalk;
+	}
+
+	static bool[] Shown(Beanstalk stalk) {
+		return Array.ConvertAll(stalk.beanstalks, b => b.renderer.enabled);
+	}
+
+	[Fact]
+	public void TheUprightWellWatersTheBeanstalkWhichGrowsByStagesAndAgainAtSunrise() {
+		WaterContainer well = Container(new Vector3(6, 1, 1), true, new Vector3(6, 2, 5)).waterContainer;
+		Beanstalk stalk = Stalk();
 		GameObject clock = InteractiveTests.Lever("Clock", x: -2).gameObject;
 		clock.AddComponent<Clock>();
 		clock.SetActive(true);
 		WorldManager world = FirstLevel();
 		Engine.Run(0.2f);
-		Func<bool[]> shown = () => Array.ConvertAll(stalk.beanstalks, b => b.renderer.enabled);
-		Assert.Equal(new[] { true, false, false }, shown());
+		Assert.Equal(new[] { true, false, false }, Shown(stalk));
 
 		world.pageFlip.leftFlipped = true;
 		Engine.Run(2.5f);
@@ -142,16 +159,43 @@ public class WaterTests : GameTest {
 		Engine.Run(1);
 		Assert.Equal(stalk.cameraTransform.position, world.mainCamera.transform.position);
 		Engine.Run(3);
-		Assert.Equal(new[] { false, true, false }, shown());
+		Assert.Equal(new[] { false, true, false }, Shown(stalk));
 		Assert.False(world.cinematicMode);
 		Assert.False(stalk.leaves_sproutAtFullGrown[0].renderer.enabled);
 
 		InteractiveTests.Use();
 		Assert.True(stalk.leaves_sproutAtFullGrown[0].renderer.enabled);
 		Engine.Run(10);
-		Assert.Equal(new[] { false, false, true }, shown());
-		Assert.Equal(new[] { false, false, true, true, true }, Array.ConvertAll(go.GetComponentsInChildren<BoxCollider>(), c => c.enabled));
+		Assert.Equal(new[] { false, false, true }, Shown(stalk));
+		Assert.Equal(new[] { false, false, true, true, true }, Array.ConvertAll(stalk.GetComponentsInChildren<BoxCollider>(), c => c.enabled));
 		Assert.Equal(new[] { "activated", "activated" }, Engine.log);
+	}
+
+	[Fact]
+	public void WateredWhileTheSunriseGrowthPlaysTheStalkGrowsOnToFullAndBothLeavesBloom() {
+		Container(new Vector3(6, 1, 1), true, new Vector3(6, 2, 5));
+		Beanstalk stalk = Stalk();
+		WorldManager world = FirstLevel();
+		world.pageFlip.leftFlipped = true;
+		Engine.Run(2.5f);
+		Messenger.Broadcast("SunUp");
+		Engine.Run(1.5f);
+		Assert.True(world.cinematicMode);
+		Engine.Run(12);
+		Assert.Equal(new[] { false, false, true }, Shown(stalk));
+		Assert.Equal(new[] { false, false, true, true, true }, Array.ConvertAll(stalk.GetComponentsInChildren<BoxCollider>(), c => c.enabled));
+		Assert.Equal(new[] { "activated", "activated" }, Engine.log);
+	}
+
+	[Fact]
+	public void AStalkGrowingInstantlyGrowsOnPastTheHalfStageWithItsSound() {
+		FirstLevel();
+		Beanstalk stalk = Stalk(growInstantly: true);
+		Engine.Run(5);
+		Assert.Equal(new[] { false, false, true }, Shown(stalk));
+		Assert.True(stalk.animation.isPlaying);
+		Assert.Equal(GameManager.audioAssets.beastalkGrowing, GameManager.commonAssets.cinematicSource.clip);
+		NothingLogged();
 	}
 
 	[Fact]
