@@ -48,16 +48,16 @@ public class CloudsKeyScene : MonoBehaviour {
 		if (lightUp) {
 			float val;
 			// Both grow by 10 per second; at 60 fps that is about 0.17 per frame, so intensity
-			// reaches its cap of 8 in about 0.8 s.
+			// reaches its cap of maxBrightness (8 by default) in about 0.8 s.
 			doorLight.intensity = val = doorLight.intensity + 10 * Time.deltaTime;
-			doorLight.intensity = Mathf.Clamp(val, 0.0f, 8f);
+			doorLight.intensity = Mathf.Clamp(val, 0.0f, maxBrightness);
 			
 			doorLight.range = val = doorLight.range + 10 * Time.deltaTime;
 			doorLight.range = Mathf.Clamp(val, 0.0f, 20f);
 			
-			// The clamp sets exactly 8, so this ends the fade, and range stops growing too, at
-			// about 8 if it started near zero.
-			if (Mathf.Approximately(doorLight.intensity, 8)) {
+			// The clamp sets exactly maxBrightness, so this ends the fade, and range stops growing
+			// too, at about maxBrightness if it started near zero.
+			if (Mathf.Approximately(doorLight.intensity, maxBrightness)) {
 				lightUp = false;
 			}
 		}

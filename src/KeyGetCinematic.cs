@@ -118,6 +118,7 @@ public class KeyGetCinematic : MonoBehaviour {
 		iTween.MoveTo(mainCamera.gameObject, moveHashes[1]);
 		iTween.RotateTo(mainCamera.gameObject, rotateHashes[1]);
 		cinSource.clip = victorySound;
+		cinSource.Play();
 		pageFlip.audio_Loop.Stop();
 		pageFlip.audio_OneShot.mute = true;
 	}

@@ -422,7 +422,6 @@ public class PlayerAnimation : MonoBehaviour {
 				// Play animation
 				if(playerController.grounded){ animation.Play( flipPageRightAnim.name ); }
 				else { animation.CrossFade( flipPageRightAnim.name ); }
-				animation.Play( flipPageRightAnim.name );
 				
 				// Play magic particles
 				magicParticles[0].emit = true;	
@@ -543,6 +542,9 @@ public class PlayerAnimation : MonoBehaviour {
 				magicParticles[0].renderer.material.shader = Shader.Find("Particles/Alpha Blended");
 				magicParticles[0].renderer.material.color = magicParticleColor;
 				StartCoroutine( stopMagic(0) );
+				
+				// Track current Animation
+				currentAnim = flipPageRightAnim;
 			}
 		}
 	}

@@ -530,7 +530,8 @@ public class PlayerCamera : MonoBehaviour
         autoPan = true;
         autoTilt = true;
 
-        ClampAngle(pan, 0, 360);
+        if (pan < 0) { pan += 360; }
+        pan = ClampAngle(pan, 0, 360);
 
         // Left flip swings to the nearer of 180 or 360 when pan is in the back half; otherwise no
         // pan swing happens and only the tilt moves.

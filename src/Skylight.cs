@@ -58,10 +58,10 @@ public class Skylight : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Sets the day color at once with no tween, but a color tween already running is not stopped
-	/// and keeps going.
+	/// Sets the day color at once with no tween, stopping a color tween still running.
 	/// </summary>
 	public void hardSwitchColorState(){
+		iTween.StopByName("colorTween");
 		mCurrentColorState = DAY;
 		skyLight.color = DAY_COLOR;
 	}

@@ -15,9 +15,8 @@ public class VictoryKey : MonoBehaviour {
 		transform.parent = player;
 		transform.position = player.position;
 		transform.rotation = player.rotation;
-		// GetComponentInChildren also searches this object, so child can be this object's own
-		// transform.
-		child = GetComponentInChildren<Transform>();
+		// The first child is the animated key model; the particle spawns where it ends up.
+		child = transform.GetChild(0);
 		// Plays the clip at quarter speed.
 		animation[animation.clip.name].speed = 0.25f;
 		gameObject.AddComponent<AudioSource>();

@@ -32,6 +32,7 @@ public class WideShot : MonoBehaviour {
         Destroy(GameObject.Find("anchor"));
         // The anchor follows the player, marking where the camera returns to.
         anchor.parent = player;
+        currentDistance = Vector3.Distance(transform.position, Vector3.zero);
 	}
 	
 	// Update is called once per frame
@@ -47,7 +48,7 @@ public class WideShot : MonoBehaviour {
                 // from 10 in 10 seconds.
                 currentDistance = Mathf.Clamp(currentDistance + (pushRate * Time.deltaTime), currentDistance, maxDistance);
             }
-            Vector3 dir = -(transform.rotation * Vector3.forward * maxDistance);
+            Vector3 dir = -(transform.rotation * Vector3.forward * currentDistance);
             iTween.MoveUpdate(gameObject, dir, pushRate);
             iTween.RotateUpdate(gameObject, targetRotation, pushRate);
         }

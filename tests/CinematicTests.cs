@@ -160,7 +160,8 @@ public class CinematicTests : GameTest {
 		Transform cam = world.mainCamera.transform;
 		float near = Vector3.Distance(cam.position, world.player.position);
 		var wide = cam.gameObject.AddComponent<WideShot>();
-		Engine.Run(2);
+		// It swings round over the world and pulls back 3 units a second.
+		Engine.Run(5);
 		Assert.False(world.playerCamera.isActive);
 		Assert.True(Vector3.Distance(cam.position, world.player.position) > near + 5);
 		Press("V");

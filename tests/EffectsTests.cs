@@ -107,7 +107,8 @@ public class EffectsTests : GameTest {
 		Assert.True(key != null);
 		Engine.Run(0.3f);
 		Assert.True(key == null && kept != null);
-		Assert.NotNull(GameObject.Find("Collection Particle(Clone)"));
+		// The burst rises from the key model, 1.5 above the player, not from the player's feet.
+		Assert.True(GameObject.Find("Collection Particle(Clone)").transform.position == world.player.position + new Vector3(0, 1.5f, 0));
 		NothingLogged();
 	}
 

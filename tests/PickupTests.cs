@@ -63,6 +63,8 @@ public class PickupTests : GameTest {
 		Assert.Equal(4f, cam.position.x, 3);
 		Assert.InRange(cam.position.z, -7.9f, -4.1f);
 		Assert.Equal(0, opened());
+		AudioSource victory = GameManager.commonAssets.cinematicSource;
+		Assert.True(victory.isPlaying && victory.clip == GameManager.audioAssets.victory);
 		Engine.Run(1.5f);
 		Assert.Equal(-4f, cam.position.z, 3);
 		Assert.InRange(cam.position.x, 0.1f, 3.9f);
