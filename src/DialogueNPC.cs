@@ -137,6 +137,9 @@ public class DialogueNPC : MonoBehaviour {
 	}
 	
 	void switchState( int newState ) {
+		if( currentState == NARRATING )
+			setNarrationTime();
+		
 		currentState = newState;
 		
 		audio.Stop();
@@ -151,6 +154,7 @@ public class DialogueNPC : MonoBehaviour {
 			// Only the first hint is delayed; after five seconds later requests play hint 1, and
 			// nothing moves past index 1.
 			if( currentHint == 0 ) {
+				StopAllCoroutines();
 				StartCoroutine( setHintClip() );
 			}
 		}
