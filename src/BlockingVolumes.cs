@@ -101,6 +101,8 @@ public class BlockingVolumes : MonoBehaviour {
 	}
 	
 	void OnDestroy() {
+		Messenger.RemoveListener( ListenerNames.TRANSITION_COMPLETE, resetPageReference );
+		Messenger.RemoveListener( ListenerNames.TRANSITION_OUT, transitionOut );
 		StopAllCoroutines();
 	}
 }

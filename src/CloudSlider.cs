@@ -76,7 +76,7 @@ public class CloudSlider : MonoBehaviour
             return;
 
         // Does not reset while the player is on the cloud.
-        if (cloud.trigger.activated)
+        if (cloud.trigger != null && cloud.trigger.activated)
             return;
 
         cloud.reset();

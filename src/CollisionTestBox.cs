@@ -49,6 +49,7 @@ public class CollisionTestBox : MonoBehaviour
 
             // Only one shield may exist at a time.
             if (GameObject.Find("Blocking Volume Shield(Clone)")) {
+				collidedThisFrame = false;
 				return;
 			}
 

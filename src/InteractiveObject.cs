@@ -77,7 +77,7 @@ public class InteractiveObject : MonoBehaviour
 	{
 		if(!GetComponent<AudioSource>()){
 			gameObject.AddComponent<AudioSource>();
-			
+			audio.maxDistance = 20;
 		}
 		// This runs before Start, so the Logarithmic rolloff is applied even when Start finds an
 		// AudioSource already present and skips its own setup.

@@ -118,9 +118,8 @@ public class LadderVolume : TriggerVolume
 			if (!climbing)
 			{
 				disablePlayerInput();
-				// Snaps to the ladder's local x and z, which match world position only when the
-				// parent sits at the origin.
-				player.position = new Vector3(transform.localPosition.x, player.position.y, transform.localPosition.z);	
+				// Snaps to the ladder's x and z.
+				player.position = new Vector3(transform.position.x, player.position.y, transform.position.z);	
 			}
 		}
 	}
@@ -182,9 +181,7 @@ public class LadderVolume : TriggerVolume
 		}
 		else
 		{
-			// On the z axis the offset adds the player's full depth, while the x-axis case adds
-			// only half its width.
-			float Z = transform.position.z + (0.50f * collider.bounds.size.z * direction) + (player.collider.bounds.size.z * direction);
+			float Z = transform.position.z + (0.50f * collider.bounds.size.z * direction) + (0.50f * player.collider.bounds.size.z * direction);
 			player.position = new Vector3(transform.position.x, Y, Z);
 		}
 

@@ -213,9 +213,8 @@ public class Mushroom : MonoBehaviour
 		playerCamera.overrideLook = true;
 		playerAnimation.enabled = false;
 		playerModel.LookAt(new Vector3(mActiveExitPoint.position.x, playerModel.position.y, mActiveExitPoint.position.z));
-		// virtualApex is never assigned and stays at the world origin, so the time comes from
-		// pad-to-origin plus origin-to-exit distance.
-		mBounceTime = evaluateBounceTime(mushroomJumpPad.transform.position, virtualApex, mActiveExitPoint.transform.position);
+		// The time comes from the pad-to-midpoint plus midpoint-to-exit distance.
+		mBounceTime = evaluateBounceTime(mushroomJumpPad.transform.position, mActiveMidpoint, mActiveExitPoint.transform.position);
 		Hashtable hash = new Hashtable();
 		hash.Add("name", "bounce");
 		hash.Add("path", mPath);
@@ -260,8 +259,7 @@ public class Mushroom : MonoBehaviour
 		world.enablePlayerInput();
 		playerCamera.overrideLook = false;
 		playerAnimation.enabled = true;
-		// Calling a coroutine method directly without StartCoroutine runs none of its body.
-		resetActiveTrigger();
+		StartCoroutine(resetActiveTrigger());
 	}
 
 	public void setActiveTrigger(MushroomEntryTrigger trigger)

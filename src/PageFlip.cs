@@ -333,6 +333,8 @@ public class PageFlip : MonoBehaviour
 			return;
 		}
 
+		bRightDown = false;
+
 		if (!acceptInput)
 		{
 			animation[mRightFlipAnim.name].speed = _flipSpeed;

@@ -17,9 +17,11 @@ public class ResizeColliderTrigger : MonoBehaviour
     {
         if( other.tag == "Player" )
         {
-            // The stored value is overwritten on every entry, so entering a second overlapping
-            // trigger stores 0.25.
-            storedRadius = other.GetComponent<CapsuleCollider>().radius;
+            // A radius already shrunk by an overlapping trigger is not stored.
+            if( other.GetComponent<CapsuleCollider>().radius != 0.25f )
+            {
+                storedRadius = other.GetComponent<CapsuleCollider>().radius;
+            }
             other.GetComponent<CapsuleCollider>().radius = 0.25f;
         }
     }

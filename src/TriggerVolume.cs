@@ -131,9 +131,9 @@ public class TriggerVolume : MonoBehaviour {
         }
         else {
             // When not tied to the upright state, either page moving counts as flipping.
-            if (!leftPageCheck()) return false;
-            if (!rightPageCheck()) return false;
-            return true;
+            if (leftPageCheck()) return true;
+            if (rightPageCheck()) return true;
+            return false;
         }
     }
 

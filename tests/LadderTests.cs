@@ -36,7 +36,7 @@ public class LadderTests : GameTest {
 		Assert.True(world.playerController.canMove);
 		Assert.True(world.playerController.grounded);
 		Assert.Equal(6, player.position.y, 2);
-		Assert.InRange(player.position.z, -2, -1.5f);
+		Assert.InRange(player.position.z, -2.5f, -2);
 		NothingLogged();
 	}
 }

@@ -81,8 +81,8 @@ public class MushroomTests : GameTest {
 		Assert.Same(exit.transform, mushroom.activeExitPoint);
 		Assert.Equal(mid.position, mushroom.activeMidpoint);
 		Assert.Equal(new[] { mid.position, exit.transform.position }, mushroom.path[1..]);
-		// The apex the time is reckoned through stays at the origin.
-		Assert.Equal((new Vector3(-3, 1, -4).magnitude + new Vector3(-8, 1.5f, -2).magnitude) / 12, mushroom.bounceTime, 4);
+		// The time is reckoned along pad, midpoint and exit.
+		Assert.Equal((new Vector3(3, 3, 1).magnitude + new Vector3(2, 2.5f, 1).magnitude) / 12, mushroom.bounceTime, 4);
 		Engine.Run(2);
 		Assert.Equal(-2, world.player.position.z, 3);
 		NothingLogged();
@@ -120,6 +120,28 @@ public class MushroomTests : GameTest {
 		Assert.Equal(new Vector3(2, 2, 2), mushroom.mushroomMesh.transform.localScale);
 		Hold(0.5f, "Horizontal=-1");
 		Assert.True(mushroom.bounced);
+		NothingLogged();
+	}
+
+	[Fact]
+	public void ALeftFlipResetsAPlayedCloudThatHasNoTrigger() {
+		WorldManager world = FirstLevel();
+		// Woken after the level came in, so the cloud never builds its trigger.
+		Mushroom mushroom = Shroom();
+		InteractiveObject cloud = InteractiveTests.Lever("Cloud", animTime: 0.5f);
+		var slider = cloud.gameObject.AddComponent<CloudSlider>();
+		slider.mushroom = mushroom;
+		slider.jumpPad = mushroom.mushroomJumpPad;
+		mushroom.gameObject.SetActive(true);
+		cloud.gameObject.SetActive(true);
+		Engine.Run(3);
+		Assert.True(slider.overMushroom);
+		Hold(0.1f, "Omni-Use", "Mouse X=-1");
+		Engine.Run(0.04f);
+		Assert.True(world.pageFlip.leftFlipped);
+		Assert.False(cloud.played);
+		Engine.Step();
+		Assert.False(slider.overMushroom);
 		NothingLogged();
 	}
 }

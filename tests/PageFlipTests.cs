@@ -139,6 +139,9 @@ public class PageFlipTests : GameTest {
 		GameObject volume = Scenes.Child(world.page, "Volume", new Vector3(-3, 1, 3));
 		volume.AddComponent<BoxCollider>();
 		volume.AddComponent<TriggerVolume>().activeWhenUpright = true;
+		GameObject flatVolume = Scenes.Child(world.page, "Flat Volume", new Vector3(-3, 1, 0));
+		flatVolume.AddComponent<BoxCollider>();
+		flatVolume.AddComponent<TriggerVolume>();
 		var tree = Scenes.Child(world.page, "Tree", new Vector3(-3, 1, 6)).AddComponent<TreeColliders>();
 		tree.verticalCollider = Scenes.Child(tree.gameObject, "Trunk").AddComponent<BoxCollider>();
 		tree.horizontalCollider = Scenes.Child(tree.gameObject, "Fallen").AddComponent<BoxCollider>();
@@ -147,6 +150,7 @@ public class PageFlipTests : GameTest {
 		Choose("Mouse X=1");
 		Engine.Run(0.5f);
 		Assert.Equal(world.page.transform, volume.transform.parent);
+		Assert.Equal(world.page.transform, flatVolume.transform.parent);
 		Assert.Equal("blockRight", walls.animation.clip.name);
 		Assert.True(walls.animation.isPlaying);
 		Assert.False(tree.verticalCollider.enabled);
@@ -165,6 +169,23 @@ public class PageFlipTests : GameTest {
 		world.enablePlayerInput();
 		Engine.Run(0.2f);
 		Assert.False(page.acceptInput);
+		// Gone walls hear no later transition.
+		Object.Destroy(walls);
+		Engine.Step();
+		Messenger.Broadcast(ListenerNames.TRANSITION_COMPLETE);
 		NothingLogged();
+	}
+
+	[Fact]
+	public void ARightPageRaisedWithInputOffComesDownAgain() {
+		Setup();
+		world.disablePlayerInput(false, false, true);
+		page.flipSpeed = 0.6f;
+		page.rightFlipped = true;
+		Engine.Run(2.5f);
+		Assert.True(page.rightUpright);
+		page.rightFlipped = false;
+		Engine.Run(2.5f);
+		Assert.Equal(0f, world.page.animation[page.rightFlipAnim.name].normalizedTime);
 	}
 }

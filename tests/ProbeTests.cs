@@ -90,6 +90,13 @@ public class ProbeTests : GameTest {
 		Assert.Equal(0.25f, capsule.radius);
 		Hold(0.4f, "Vertical=-1");
 		Assert.Equal(0.5f, capsule.radius);
+		// Through two overlapping triggers, leaving the first one entered first.
+		GameObject t2 = Scenes.Root("Resize Trigger 2", new Vector3(0, 1, -1));
+		t2.AddComponent<BoxCollider>();
+		t2.AddComponent<ResizeColliderTrigger>();
+		t2.SetActive(true);
+		Hold(1f, "Vertical=1");
+		Assert.Equal(0.5f, capsule.radius);
 		NothingLogged();
 	}
 }
