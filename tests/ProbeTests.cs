@@ -82,19 +82,19 @@ public class ProbeTests : GameTest {
 	public void ThePlayersCapsuleShrinksInsideAResizeTriggerAndComesBack() {
 		WorldManager w = FirstLevel();
 		CapsuleCollider capsule = w.player.GetComponent<CapsuleCollider>();
-		GameObject t = Scenes.Root("Resize Trigger", new Vector3(0, 1, -1.5f));
-		t.AddComponent<BoxCollider>();
-		t.AddComponent<ResizeColliderTrigger>();
-		t.SetActive(true);
+		System.Action<string, float> trigger = (name, z) => {
+			GameObject t = Scenes.Root(name, new Vector3(0, 1, z));
+			t.AddComponent<BoxCollider>();
+			t.AddComponent<ResizeColliderTrigger>();
+			t.SetActive(true);
+		};
+		trigger("Resize Trigger", -1.5f);
 		Hold(0.4f, "Vertical=1");
 		Assert.Equal(0.25f, capsule.radius);
 		Hold(0.4f, "Vertical=-1");
 		Assert.Equal(0.5f, capsule.radius);
 		// Through two overlapping triggers, leaving the first one entered first.
-		GameObject t2 = Scenes.Root("Resize Trigger 2", new Vector3(0, 1, -1));
-		t2.AddComponent<BoxCollider>();
-		t2.AddComponent<ResizeColliderTrigger>();
-		t2.SetActive(true);
+		trigger("Resize Trigger 2", -1);
 		Hold(1f, "Vertical=1");
 		Assert.Equal(0.5f, capsule.radius);
 		NothingLogged();

@@ -137,6 +137,14 @@ public class WaterTests : GameTest {
 		return Array.ConvertAll(stalk.beanstalks, b => b.renderer.enabled);
 	}
 
+	// Only the full-grown model shows, with its collider and both leaves' colliders, each leaf
+	// having got its collider once.
+	static void FullGrown(Beanstalk stalk) {
+		Assert.Equal(new[] { false, false, true }, Shown(stalk));
+		Assert.Equal(new[] { false, false, true, true, true }, Array.ConvertAll(stalk.GetComponentsInChildren<BoxCollider>(), c => c.enabled));
+		Assert.Equal(new[] { "activated", "activated" }, Engine.log);
+	}
+
 	[Fact]
 	public void TheUprightWellWatersTheBeanstalkWhichGrowsByStagesAndAgainAtSunrise() {
 		WaterContainer well = Container(new Vector3(6, 1, 1), true, new Vector3(6, 2, 5)).waterContainer;
@@ -166,9 +174,7 @@ public class WaterTests : GameTest {
 		InteractiveTests.Use();
 		Assert.True(stalk.leaves_sproutAtFullGrown[0].renderer.enabled);
 		Engine.Run(10);
-		Assert.Equal(new[] { false, false, true }, Shown(stalk));
-		Assert.Equal(new[] { false, false, true, true, true }, Array.ConvertAll(stalk.GetComponentsInChildren<BoxCollider>(), c => c.enabled));
-		Assert.Equal(new[] { "activated", "activated" }, Engine.log);
+		FullGrown(stalk);
 	}
 
 	[Fact]
@@ -182,9 +188,7 @@ public class WaterTests : GameTest {
 		Engine.Run(1.5f);
 		Assert.True(world.cinematicMode);
 		Engine.Run(12);
-		Assert.Equal(new[] { false, false, true }, Shown(stalk));
-		Assert.Equal(new[] { false, false, true, true, true }, Array.ConvertAll(stalk.GetComponentsInChildren<BoxCollider>(), c => c.enabled));
-		Assert.Equal(new[] { "activated", "activated" }, Engine.log);
+		FullGrown(stalk);
 	}
 
 	[Fact]
