@@ -210,10 +210,10 @@ public class Compass : MonoBehaviour {
 			
 			float hAxis = 0;
 			float vAxis = 0;
-			if(GameManager.inputDevice == "controller"){
+			if(GameManager.inputDevice == GameManager.CONTROLLER){
 				hAxis = Input.GetAxis("Horizontal");
 				vAxis = Input.GetAxis("Vertical");
-			}else if(GameManager.inputDevice == "keyboard"){
+			}else if(GameManager.inputDevice == GameManager.KEYBOARD){
 				hAxis = Input.GetAxis("Mouse X");
 				vAxis = Input.GetAxis("Mouse Y");
 			}

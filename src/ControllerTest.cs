@@ -5,7 +5,7 @@ public class ControllerTest : MonoBehaviour {
 	void Update(){
 		// Checks only every fifth frame.
 		if(Time.frameCount % 5 != 0) return;
-		if(GameManager.inputDevice == "keyboard"){
+		if(GameManager.inputDevice == GameManager.KEYBOARD){
 			// A large Vertical axis with none of its keys held must come from a stick, so input
 			// switches to controller.
 			if(Mathf.Abs(Input.GetAxis("Vertical")) > 0.5f){
@@ -15,20 +15,20 @@ public class ControllerTest : MonoBehaviour {
 					!Input.GetKey(KeyCode.UpArrow) &&
 					!Input.GetKey(KeyCode.DownArrow)){
 					
-					GameManager.switchInputDevice("controller");
+					GameManager.switchInputDevice(GameManager.CONTROLLER);
 				}
 			} else if(Mathf.Abs(Input.GetAxis("Horizontal")) > 0.5f){
 				if(!Input.GetKey(KeyCode.D) &&
 					!Input.GetKey(KeyCode.A) &&
 					!Input.GetKey(KeyCode.RightArrow) &&
 					!Input.GetKey(KeyCode.LeftArrow)){
-					GameManager.switchInputDevice("controller");
+					GameManager.switchInputDevice(GameManager.CONTROLLER);
 				}
 			} else if(Mathf.Abs(Input.GetAxis("Joystick X")) > 0.5f || 
 					Mathf.Abs(Input.GetAxis("Joystick Y")) > 0.5f){
-				GameManager.switchInputDevice("controller");		
+				GameManager.switchInputDevice(GameManager.CONTROLLER);		
 			}
-		} else if(GameManager.inputDevice == "controller"){
+		} else if(GameManager.inputDevice == GameManager.CONTROLLER){
 			if(Mathf.Abs(Input.GetAxis("Vertical")) > 0.5f){
 				
 				// The reverse: movement keys held while on controller, or a mouse move over 0.5,
@@ -38,19 +38,19 @@ public class ControllerTest : MonoBehaviour {
 					Input.GetKey(KeyCode.UpArrow) ||
 					Input.GetKey(KeyCode.DownArrow)){
 					
-					GameManager.switchInputDevice("keyboard");
+					GameManager.switchInputDevice(GameManager.KEYBOARD);
 				}
 			} else if(Mathf.Abs(Input.GetAxis("Horizontal")) > 0.5f){
 				if(Input.GetKey(KeyCode.D) ||
 					Input.GetKey(KeyCode.A) ||
 					Input.GetKey(KeyCode.RightArrow) ||
 					Input.GetKey(KeyCode.LeftArrow)){
-					GameManager.switchInputDevice("keyboard");
+					GameManager.switchInputDevice(GameManager.KEYBOARD);
 				}
 			} else if(	Mathf.Abs(Input.GetAxis("Mouse X")) > 0.5f || 
 						Mathf.Abs(Input.GetAxis("Mouse Y")) > 0.5f){
 				
-				GameManager.switchInputDevice("keyboard");
+				GameManager.switchInputDevice(GameManager.KEYBOARD);
 			}
 		}
 	}

@@ -67,7 +67,7 @@ public class InDoor : MonoBehaviour {
 			cameraEndRotation = cameraEnd.eulerAngles;
 		}
 		
-		Messenger.AddListener( "TransitionComplete", transitionComplete );
+		Messenger.AddListener( ListenerNames.TRANSITION_COMPLETE, transitionComplete );
 	}
 	
 	void Start() {
@@ -330,7 +330,7 @@ public class InDoor : MonoBehaviour {
 	
 	void OnDestroy() {
 		Messenger.RemoveListener( "StartNarration", startNarrationGround );
-		Messenger.RemoveListener( "TransitionComplete", transitionComplete );
+		Messenger.RemoveListener( ListenerNames.TRANSITION_COMPLETE, transitionComplete );
 		
 		StopAllCoroutines();
 	}

@@ -192,7 +192,7 @@ public class PlayerCamera : MonoBehaviour
     }
 
     private void handlePlayerInput() {
-        if (GameManager.inputDevice == "keyboard") {
+        if (GameManager.inputDevice == GameManager.KEYBOARD) {
             lookVector = new Vector3(Input.GetAxis("Mouse Y"), Input.GetAxis("Mouse X"), 0);
         } else {
             lookVector = new Vector3(Input.GetAxis("Joystick Y"), Input.GetAxis("Joystick X"), 0);
@@ -217,7 +217,7 @@ public class PlayerCamera : MonoBehaviour
 
         if (!autoPan) {
             if (lookVector.magnitude > lookVectorDeadZone) {
-                if (GameManager.inputDevice == "keyboard") {
+                if (GameManager.inputDevice == GameManager.KEYBOARD) {
                     panAcc = Mathf.Sign (lookVector.y);
                 } else {
                     // with modified ployADD controller with digital hack relies on acceleration movement
@@ -245,7 +245,7 @@ public class PlayerCamera : MonoBehaviour
 
                 pan += moveX * panSpeed * followDampening * Time.deltaTime;
             } else if (panAcc != 0) {
-                if (GameManager.inputDevice == "keyboard") {
+                if (GameManager.inputDevice == GameManager.KEYBOARD) {
                     panAcc = 0;
                 } else {
                     // with modified ployADD controller with digital hack relies on acceleration movement

@@ -35,7 +35,7 @@ public class VerticalSensitivityButton : MenuButton {
 	{
 		float horizontalInput = Input.GetAxis("Horizontal");
 		if(slideTimer <= 0) {
-			if(GameManager.inputDevice=="keyboard") {
+			if(GameManager.inputDevice==GameManager.KEYBOARD) {
 				// Keyboard steps on any nonzero input; a stick must pass half deflection.
 				if(Mathf.Abs(horizontalInput) > 0.0000005f) {
 					currentOffset = Mathf.Clamp (currentOffset + offsetStep * Mathf.Sign (horizontalInput), minOffset, maxOffset);

@@ -129,10 +129,10 @@ public class WorldManager : MonoBehaviour {
         // commonAssets must exist by Start; sunRise and sunSet ignore the skylight until then.
         skylight = GameManager.commonAssets.skylight;
         if (sunUp) {
-            skylight.switchColorState("day");
+            skylight.switchColorState(Skylight.DAY);
         }
         else {
-            skylight.switchColorState("night");
+            skylight.switchColorState(Skylight.NIGHT);
         }
     }
 
@@ -153,7 +153,7 @@ public class WorldManager : MonoBehaviour {
     protected virtual void sunRise() {
         sunUp = true;
         if (skylight != null) {
-            skylight.switchColorState("day");
+            skylight.switchColorState(Skylight.DAY);
         }
         
     }
@@ -161,7 +161,7 @@ public class WorldManager : MonoBehaviour {
     void sunSet() {
         sunUp = false;
         if (skylight != null) {
-            skylight.switchColorState("night");
+            skylight.switchColorState(Skylight.NIGHT);
         }
     }
 
