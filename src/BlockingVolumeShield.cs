@@ -34,7 +34,7 @@ public class BlockingVolumeShield : MonoBehaviour
         if( !this.audio ) return;
 
         // Picks a random shield reaction clip and plays it
-        this.audio.clip = shieldReactionSound[UnityEngine.Random.Range(0, shieldReactionSound.Length)];
+        this.audio.clip = shieldReactionSound[Random.Range(0, shieldReactionSound.Length)];
         this.audio.Play();
     }
 

@@ -190,12 +190,12 @@ public class PauseMenu : MonoBehaviour {
 			{return;}
 			if(!triggerReleased) {
 				if(Input.GetButtonUp ("Vertical")) { triggerReleased = true;}
-				else if(Mathf.Abs (Input.GetAxis("Vertical")) < 9e-1f) { triggerReleased = true;}
+				else if(Mathf.Abs (Input.GetAxis("Vertical")) < 0.9f) { triggerReleased = true;}
 				else return;
 			}
 			if (Input.GetButtonDown("Vertical")) {
 				controllerSelectionCheck();
-			} else if(Mathf.Abs(Input.GetAxis("Vertical")) > 9e-1f) {
+			} else if(Mathf.Abs(Input.GetAxis("Vertical")) > 0.9f) {
 				controllerSelectionCheck();
 			}
 		}
@@ -309,7 +309,7 @@ public class PauseMenu : MonoBehaviour {
 					else
 					{switchSelection(currentMenuButtons[Mathf.Clamp(buttonListPosition-1,0,currentMenuButtons.Count)]);}
 				}
-				else if(verticalInput<-0) {
+				else if(verticalInput<0) {
 					int buttonListPosition = currentMenuButtons.IndexOf(currentButtonSelection);
 					if(buttonListPosition == currentMenuButtons.Count-1)
 					{switchSelection(currentMenuButtons[0]);}

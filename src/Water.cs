@@ -247,7 +247,7 @@ public class Water : MonoBehaviour
             splash.transform.parent = this.transform;
 
             splash.AddComponent<AudioSource> ();
-            splash.audio.PlayOneShot (waterSound[UnityEngine.Random.Range(0, waterSound.Length)]);
+            splash.audio.PlayOneShot (waterSound[Random.Range(0, waterSound.Length)]);
 
             world.disablePlayerInput (true, true, true);
 
@@ -280,7 +280,7 @@ public class Water : MonoBehaviour
             splash.transform.parent = this.transform;
             
             splash.AddComponent<AudioSource> ();
-            splash.audio.PlayOneShot (waterSound[UnityEngine.Random.Range(0, waterSound.Length)]);
+            splash.audio.PlayOneShot (waterSound[Random.Range(0, waterSound.Length)]);
             
             world.disablePlayerInput (true, true, true);
             

@@ -8,7 +8,7 @@ using System.Collections;
 /// </summary>
 public class WaterContainer : MonoBehaviour 
 {
-	public UnityEngine.ParticleEmitter waterParticle;
+	public ParticleEmitter waterParticle;
 	public bool infiniteWater = true;
 
     public float animTime
