@@ -400,21 +400,21 @@ public class Scoreboard : MonoBehaviour
 		// digit/10 in the strip. Example: 95 seconds gives 1, 3, 5, shown as 0.1, 0.3, 0.5.
 		float minutes = Mathf.FloorToInt(timeTicker/60.0f);
 		float remainder = Mathf.RoundToInt(timeTicker%60);
-		float seconds = Mathf.FloorToInt(remainder/10.0f);
-		float halfseconds = remainder%10.0f;
+		float tensOfSeconds = Mathf.FloorToInt(remainder/10.0f);
+		float singleSeconds = remainder%10.0f;
 
 		playerScoreTimeRenderers[0].material.mainTextureOffset = new Vector2(0, minutes/10.0f);
-		playerScoreTimeRenderers[1].material.mainTextureOffset = new Vector2(0, seconds/10.0f);
-		playerScoreTimeRenderers[2].material.mainTextureOffset = new Vector2(0, halfseconds/10.0f);
+		playerScoreTimeRenderers[1].material.mainTextureOffset = new Vector2(0, tensOfSeconds/10.0f);
+		playerScoreTimeRenderers[2].material.mainTextureOffset = new Vector2(0, singleSeconds/10.0f);
 
 		minutes = Mathf.FloorToInt(totalSeconds/60.0f);
 		remainder = Mathf.RoundToInt(totalSeconds%60);
-		seconds = Mathf.FloorToInt(remainder/10.0f);
-		halfseconds = remainder%10.0f;
+		tensOfSeconds = Mathf.FloorToInt(remainder/10.0f);
+		singleSeconds = remainder%10.0f;
 
 		playerTimeTargets[0] = minutes/10.0f;
-		playerTimeTargets[1] = seconds/10.0f;
-		playerTimeTargets[2] = halfseconds/10.0f;
+		playerTimeTargets[1] = tensOfSeconds/10.0f;
+		playerTimeTargets[2] = singleSeconds/10.0f;
 	}
 	
 	void setCoinTargets()
@@ -540,8 +540,8 @@ public class Scoreboard : MonoBehaviour
 	{
 		float minutes = Mathf.FloorToInt(timeInSeconds/60.0f);
 		float remainder = Mathf.RoundToInt(timeInSeconds%60);
-		float seconds = Mathf.FloorToInt(remainder/10.0f);
-		float halfseconds = remainder%10.0f;
+		float tensOfSeconds = Mathf.FloorToInt(remainder/10.0f);
+		float singleSeconds = remainder%10.0f;
 		
 		// From ten minutes on the display shows 9:59, the largest value it can hold.
 		if(minutes >= 10.0f)
@@ -553,8 +553,8 @@ public class Scoreboard : MonoBehaviour
 		else
 		{
 			renderers[0].material.mainTextureOffset = new Vector2(0, minutes/10.0f);
-			renderers[1].material.mainTextureOffset = new Vector2(0, seconds/10.0f);
-			renderers[2].material.mainTextureOffset = new Vector2(0, halfseconds/10.0f);
+			renderers[1].material.mainTextureOffset = new Vector2(0, tensOfSeconds/10.0f);
+			renderers[2].material.mainTextureOffset = new Vector2(0, singleSeconds/10.0f);
 		}
 	}//set timer material offsets
 	
@@ -639,16 +639,16 @@ public class Scoreboard : MonoBehaviour
 	bool rolloutPlayerTimeScore()
 	{
 		float minutes = digitOffset(playerScoreTimeRenderers[0]);
-		float seconds = digitOffset(playerScoreTimeRenderers[1]);
-		float halfseconds = digitOffset(playerScoreTimeRenderers[2]);
+		float tensOfSeconds = digitOffset(playerScoreTimeRenderers[1]);
+		float singleSeconds = digitOffset(playerScoreTimeRenderers[2]);
 
 		if(!Mathf.Approximately(minutes, playerTimeTargets[0]))
 		{
 			//try rolling to half second zero first
-			if(Mathf.Approximately(halfseconds, 0))
+			if(Mathf.Approximately(singleSeconds, 0))
 			{
 				//try rolling to second zero next
-				if(Mathf.Approximately(seconds, 0))
+				if(Mathf.Approximately(tensOfSeconds, 0))
 				{
 					//try rolling to minutes
 					playerScoreTimeRenderers[2].material.mainTextureOffset = new Vector2(0, 0.9f);
@@ -660,33 +660,33 @@ public class Scoreboard : MonoBehaviour
 				else
 				{
 					playerScoreTimeRenderers[2].material.mainTextureOffset = new Vector2(0, 0.9f);
-					playerScoreTimeRenderers[1].material.mainTextureOffset = new Vector2(0, seconds - 0.1f);
+					playerScoreTimeRenderers[1].material.mainTextureOffset = new Vector2(0, tensOfSeconds - 0.1f);
 				}
 			}
 			else
 			{
-				playerScoreTimeRenderers[2].material.mainTextureOffset = new Vector2(0, halfseconds - 0.1f);
+				playerScoreTimeRenderers[2].material.mainTextureOffset = new Vector2(0, singleSeconds - 0.1f);
 			}
 		}
 		else
 		{
-			if(!Mathf.Approximately(seconds, playerTimeTargets[1]))
+			if(!Mathf.Approximately(tensOfSeconds, playerTimeTargets[1]))
 			{
-				if(Mathf.Approximately(halfseconds, 0))
+				if(Mathf.Approximately(singleSeconds, 0))
 				{
 					playerScoreTimeRenderers[2].material.mainTextureOffset = new Vector2(0, 0.9f);
-					playerScoreTimeRenderers[1].material.mainTextureOffset = new Vector2(0, seconds - 0.1f);
+					playerScoreTimeRenderers[1].material.mainTextureOffset = new Vector2(0, tensOfSeconds - 0.1f);
 				}
 				else
 				{
-					playerScoreTimeRenderers[2].material.mainTextureOffset = new Vector2(0, halfseconds - 0.1f);
+					playerScoreTimeRenderers[2].material.mainTextureOffset = new Vector2(0, singleSeconds - 0.1f);
 				}
 			}
 			else
 			{
-				if(!Mathf.Approximately(halfseconds, playerTimeTargets[2]))
+				if(!Mathf.Approximately(singleSeconds, playerTimeTargets[2]))
 				{
-					playerScoreTimeRenderers[2].material.mainTextureOffset = new Vector2(0, halfseconds - 0.1f);
+					playerScoreTimeRenderers[2].material.mainTextureOffset = new Vector2(0, singleSeconds - 0.1f);
 				}
 				else
 				{
@@ -697,7 +697,7 @@ public class Scoreboard : MonoBehaviour
 		}
 		// Minutes are worth 60 seconds, so offset*600 gives minutes*60; tens of seconds use *100,
 		// and single seconds use *10.
-		timeTicker = (Mathf.FloorToInt(minutes*600.0f)) + (Mathf.FloorToInt(seconds*100.0f)) + (Mathf.FloorToInt(halfseconds*10.0f));
+		timeTicker = (Mathf.FloorToInt(minutes*600.0f)) + (Mathf.FloorToInt(tensOfSeconds*100.0f)) + (Mathf.FloorToInt(singleSeconds*10.0f));
 
 		return false;
 	}

@@ -31,7 +31,7 @@ public class TitleScreen : MonoBehaviour
 	
 	private bool 			bookOpenable;
 	
-	private AudioSource 	titleScreen;
+	private AudioSource 	cinematicSource;
 	private AudioClip 		pageScrollSound;
 	private Vector3 		startPos = Vector3.zero;
 	private Vector3 		startRot = Vector3.zero;
@@ -72,7 +72,7 @@ public class TitleScreen : MonoBehaviour
 		StartCoroutine( frontFaderDelay() );
 		StartCoroutine( backFaderDelay() );
 		
-		titleScreen = GameManager.commonAssets.cinematicSource;
+		cinematicSource = GameManager.commonAssets.cinematicSource;
 		pageScrollSound = GameManager.audioAssets.textScroll;
 	}
 	
@@ -232,8 +232,8 @@ public class TitleScreen : MonoBehaviour
 		
 		StartCoroutine( legalScreenTimer() );
 		
-		titleScreen.clip = pageScrollSound;
-		titleScreen.Play();
+		cinematicSource.clip = pageScrollSound;
+		cinematicSource.Play();
 	}
 	
 	/// <summary>
@@ -248,8 +248,8 @@ public class TitleScreen : MonoBehaviour
 		legalScreen.animation[legalScreen.animation.clip.name].speed = 1f;
 		legalScreen.animation.Play();
 		
-		titleScreen.clip = pageScrollSound;
-		titleScreen.Play();
+		cinematicSource.clip = pageScrollSound;
+		cinematicSource.Play();
 		
 		Hashtable moveScrollCamHash = new Hashtable() 
 		{ 
